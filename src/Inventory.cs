@@ -955,7 +955,7 @@ public class Inventory : MonoBehaviour {
 			Dir = "Equipements/Swords";
 
 		UnityEngine.Object[] objs = Resources.LoadAll(Dir);
-		Sprite Sprite = objs[num] as Sprite;
+		UnityEngine.Sprite Sprite = objs[num] as UnityEngine.Sprite;
 		GameObject GameObj = new GameObject();
 		SpriteRenderer Render = GameObj.AddComponent<SpriteRenderer>();
 		Render.sprite = Sprite;
@@ -1978,7 +1978,7 @@ public class Inventory : MonoBehaviour {
 		if(!GlobalVars.Load){
 			if(GlobalVars.Sprite.Classe == "Warrior"){
 				UnityEngine.Object[] objs = Resources.LoadAll("Equipements/Swords");
-				Sprite Sprite = objs[1] as Sprite;
+				UnityEngine.Sprite Sprite = objs[1] as UnityEngine.Sprite;
 				GameObject GameObj = new GameObject();
 				SpriteRenderer Render = GameObj.AddComponent<SpriteRenderer>();
 				Render.sprite = Sprite;
@@ -1988,7 +1988,7 @@ public class Inventory : MonoBehaviour {
 			}
 			else if(GlobalVars.Sprite.Classe == "Archer"){
 				UnityEngine.Object[] objs = Resources.LoadAll("Equipements/Bows");
-				Sprite Sprite = objs[1] as Sprite;
+				UnityEngine.Sprite Sprite = objs[1] as UnityEngine.Sprite;
 				GameObject GameObj = new GameObject();
 				SpriteRenderer Render = GameObj.AddComponent<SpriteRenderer>();
 				Render.sprite = Sprite;
@@ -1998,7 +1998,7 @@ public class Inventory : MonoBehaviour {
 			}
 			else if(GlobalVars.Sprite.Classe == "Wizard"){
 				UnityEngine.Object[] objs = Resources.LoadAll("Equipements/Staffs");
-				Sprite Sprite = objs[1] as Sprite;
+				UnityEngine.Sprite Sprite = objs[1] as UnityEngine.Sprite;
 				GameObject GameObj = new GameObject();
 				SpriteRenderer Render = GameObj.AddComponent<SpriteRenderer>();
 				Render.sprite = Sprite;
@@ -2311,7 +2311,7 @@ public class Inventory : MonoBehaviour {
 					num = 16;
 
 				UnityEngine.Object[] objs = Resources.LoadAll("Equipements/Helmets");
-				Sprite Sprite = objs[num] as Sprite;
+				UnityEngine.Sprite Sprite = objs[num] as UnityEngine.Sprite;
 				GameObject GameObj = new GameObject();
 				SpriteRenderer Render = GameObj.AddComponent<SpriteRenderer>();
 				Render.sprite = Sprite;
@@ -2332,7 +2332,7 @@ public class Inventory : MonoBehaviour {
 					num = 16;
 
 				UnityEngine.Object[] objs = Resources.LoadAll("Equipements/Armors");
-				Sprite Sprite = objs[num] as Sprite;
+				UnityEngine.Sprite Sprite = objs[num] as UnityEngine.Sprite;
 				GameObject GameObj = new GameObject();
 				SpriteRenderer Render = GameObj.AddComponent<SpriteRenderer>();
 				Render.sprite = Sprite;
@@ -2353,7 +2353,7 @@ public class Inventory : MonoBehaviour {
 					num = 16;
 
 				UnityEngine.Object[] objs = Resources.LoadAll("Equipements/Boots");
-				Sprite Sprite = objs[num] as Sprite;
+				UnityEngine.Sprite Sprite = objs[num] as UnityEngine.Sprite;
 				GameObject GameObj = new GameObject();
 				SpriteRenderer Render = GameObj.AddComponent<SpriteRenderer>();
 				Render.sprite = Sprite;
@@ -2374,7 +2374,7 @@ public class Inventory : MonoBehaviour {
 					num = 16;
 
 				UnityEngine.Object[] objs = Resources.LoadAll("Equipements/Shields");
-				Sprite Sprite = objs[num] as Sprite;
+				UnityEngine.Sprite Sprite = objs[num] as UnityEngine.Sprite;
 				GameObject GameObj = new GameObject();
 				SpriteRenderer Render = GameObj.AddComponent<SpriteRenderer>();
 				Render.sprite = Sprite;
@@ -2395,7 +2395,7 @@ public class Inventory : MonoBehaviour {
 					num = 16;
 
 				UnityEngine.Object[] objs = Resources.LoadAll("Equipements/Necklaces");
-				Sprite Sprite = objs[num] as Sprite;
+				UnityEngine.Sprite Sprite = objs[num] as UnityEngine.Sprite;
 				GameObject GameObj = new GameObject();
 				SpriteRenderer Render = GameObj.AddComponent<SpriteRenderer>();
 				Render.sprite = Sprite;
@@ -2430,7 +2430,7 @@ public class Inventory : MonoBehaviour {
 				}
 
 				UnityEngine.Object[] objs = Resources.LoadAll(Dir);
-				Sprite Sprite = objs[num] as Sprite;
+				UnityEngine.Sprite Sprite = objs[num] as UnityEngine.Sprite;
 				GameObject GameObj = new GameObject();
 				SpriteRenderer Render = GameObj.AddComponent<SpriteRenderer>();
 				Render.sprite = Sprite;
@@ -2489,7 +2489,7 @@ public class Inventory : MonoBehaviour {
 
 				Dropped drop;
 				UnityEngine.Object[] objs = Resources.LoadAll(Dir);
-				Sprite Sprite = objs[num] as Sprite;
+				UnityEngine.Sprite Sprite = objs[num] as UnityEngine.Sprite;
 				GameObject GameObj = new GameObject();
 				SpriteRenderer Render = GameObj.AddComponent<SpriteRenderer>();
 				Render.sprite = Sprite;

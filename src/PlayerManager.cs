@@ -842,7 +842,7 @@ public class PlayerManager : MonoBehaviour
 	/// 3, and an enemy of level 7 gives 10 + 5 * 2 = 20. Double applies before the item bonus is
 	/// added.
 	/// </summary>
-	public void AddExp(int EnemyLvl, bool Double)
+	public void AddExp(int EnemyLvl, bool Double = false)
 	{
 		if (Dead) {
 			return;

@@ -595,7 +595,7 @@ public class Shop : MonoBehaviour {
 		}
 
 		Object[] o = Resources.LoadAll (Folder);
-		Sprite s = o [aspWithRare] as Sprite;
+		UnityEngine.Sprite s = o [aspWithRare] as UnityEngine.Sprite;
 		GameObject g = new GameObject ();
 		SpriteRenderer r = g.AddComponent<SpriteRenderer> ();
 		r.sprite = s;
@@ -860,7 +860,7 @@ public class Shop : MonoBehaviour {
 		Object[] o = Resources.LoadAll (Path);
 		// Aspect indexes every asset loaded from the folder, so it must be lower than that
 		// folder's asset count.
-		Sprite s = o [Aspect] as Sprite;
+		UnityEngine.Sprite s = o [Aspect] as UnityEngine.Sprite;
 		GameObject g = new GameObject ();
 		SpriteRenderer r = g.AddComponent<SpriteRenderer> ();
 		r.sprite = s;

@@ -72,27 +72,27 @@ public class SlotMenu : MonoBehaviour
                         Aspect = 0;
                     else
                         Aspect = data.Head.Aspect;
-                    Head.GetComponent<Image>().sprite = HeadTab[Aspect + Offset] as Sprite;
+                    Head.GetComponent<Image>().sprite = HeadTab[Aspect + Offset] as UnityEngine.Sprite;
                     if (data.Chest == null)
                         Aspect = 0;
                     else
                         Aspect = data.Chest.Aspect;
-                    Chest.GetComponent<Image>().sprite = ChestTab[Aspect + Offset] as Sprite;
+                    Chest.GetComponent<Image>().sprite = ChestTab[Aspect + Offset] as UnityEngine.Sprite;
                     if (data.Foots == null)
                         Aspect = 0;
                     else
                         Aspect = data.Foots.Aspect;
-                    Foots.GetComponent<Image>().sprite = FootsTab[Aspect + Offset] as Sprite;
+                    Foots.GetComponent<Image>().sprite = FootsTab[Aspect + Offset] as UnityEngine.Sprite;
                     if (data.Right == null)
                         Aspect = 0;
                     else
                         Aspect = data.Right.Aspect;
-                    Right.GetComponent<Image>().sprite = RightTab[Aspect + Offset] as Sprite;
+                    Right.GetComponent<Image>().sprite = RightTab[Aspect + Offset] as UnityEngine.Sprite;
                     if (data.Left == null)
                         Aspect = 0;
                     else
                         Aspect = data.Left.Aspect;
-                    Left.GetComponent<Image>().sprite = LeftTab[Aspect + 1] as Sprite;
+                    Left.GetComponent<Image>().sprite = LeftTab[Aspect + 1] as UnityEngine.Sprite;
                 }
 
                 if (Classe == "Wizard")
@@ -117,7 +117,7 @@ public class SlotMenu : MonoBehaviour
                 for (int j = 0; j < Spells.Count; j++)
                 {
                     Skill = GameObject.Find("Slot" + i + "/SlotBkg/Skill" + j);
-                    Skill.GetComponent<Image>().sprite = SpellTab[Offset + j] as Sprite;
+                    Skill.GetComponent<Image>().sprite = SpellTab[Offset + j] as UnityEngine.Sprite;
                     if (Spells[j] == 0)
                         Skill.GetComponent<CanvasRenderer>().SetAlpha(0.2f);
                 }
