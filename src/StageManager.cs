@@ -106,6 +106,7 @@ public class StageManager : MonoBehaviour
         Object resource = Resources.Load("Sprites/" + GlobalVars.Classe);
         GameObject go = Instantiate(resource, new Vector3(0, 0, 0), Quaternion.identity) as GameObject;
         GlobalVars.Sprite = (PlayerManager)go.GetComponent<PlayerManager>();
+        GlobalVars.Sprite.Classe = GlobalVars.Classe;
     }
 
 	void Start() 

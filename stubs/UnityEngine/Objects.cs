@@ -160,7 +160,9 @@ namespace UnityEngine
 			var c = (Component)Activator.CreateInstance(type, true);
 			c.gameObject = this;
 			components.Add(c);
+			// What a prefab or scene would have set: a blank sprite, a placeholder controller.
 			if (c is SpriteRenderer sr && fromScene) sr.sprite = Sprite.Blank();
+			if (c is Animator an && fromScene) an.runtimeAnimatorController = new RuntimeAnimatorController { name = name };
 			if (entered && activeInHierarchy && c is MonoBehaviour mb) mb.Wake();
 			return c;
 		}
