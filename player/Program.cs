@@ -62,7 +62,7 @@ public static class Program
 					Find(w[1]).AddComponent(type);
 					break;
 				case "move":
-					Find(w[1]).transform.position = new Vector3(F(w[2]), F(w[3]));
+					(Host.Lookup(w[1]) ?? GameObject.Find(w[1])).transform.position = new Vector3(F(w[2]), F(w[3]));
 					break;
 				case "tree":
 					if (w.Length > 1) Tree(Find(w[1]), 0);

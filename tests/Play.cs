@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -19,6 +20,12 @@ public abstract class Play
 		Host.Reset();
 		Host.SceneBuilder = Scenes.Build;
 		UnityEngine.Random.InitState(1);
+		// A fresh program: the scripts' static state as at a start.
+		foreach (FieldInfo f in typeof(GlobalVars).GetFields(BindingFlags.Public | BindingFlags.Static))
+			f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
+		GlobalVars.Text = string.Empty;
+		GlobalVars.Classe = "Wizard";
+		typeof(MenuMusic).GetField("AudioBegin", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
 	}
 
 	protected static void Start(string scene) { Program.Start(scene); }
