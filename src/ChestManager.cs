@@ -13,6 +13,7 @@ public class ChestManager : Sprite
 	/// </summary>
 	public void Init (int ChestType, int Direction)
 	{
+		Type = "Chest";
 		if (ChestType == 0)
 			Size = "Small";
 		else
@@ -318,7 +319,6 @@ public class ChestManager : Sprite
 	}
 	public void Load (ChestDatas Chest)
 	{
-		// Type is set here because a loaded chest does not go through Init.
 		Type = "Chest";
 		gameObject.name = Chest.Path;
 		float posx = Chest.PosX;

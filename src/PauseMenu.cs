@@ -309,6 +309,7 @@ public class PauseMenu : MonoBehaviour
 
         // The stage is saved and then deleted before loading Main, so the run is kept on disk.
         GlobalVars.Banner.Destroy();
+        GlobalVars.Banner = null;
         GlobalVars.Stage.Save();
         GlobalVars.Stage.DeleteStage();
         SceneManager.LoadScene("Main");

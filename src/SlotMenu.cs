@@ -107,10 +107,7 @@ public class SlotMenu : MonoBehaviour
                 Path = Application.persistentDataPath + "/" + i + "Player.dat";
                 if (File.Exists(Path))
                 {
-                    BinaryFormatter bf = new BinaryFormatter();
-                    FileStream file = File.Open(Path, FileMode.Open);
-                    PlayerDatas data = (PlayerDatas)bf.Deserialize(file);
-                    file.Close();
+                    PlayerDatas data = JsonUtility.FromJson<PlayerDatas>(File.ReadAllText(Path));
                     Spells = data.Spells;
                 }
 
