@@ -194,10 +194,13 @@ public class GameSceneTests : Play
 		Start("Game");
 		Run("frames 3");
 		NextStage();
+		int level = GlobalVars.Sprite.GetLevel(), strength = GlobalVars.Sprite.GetStrength(), items = GlobalVars.Inventory.GetPackage().Count;
+		Stage.GetEnemyList()[0].Touched(1e6f);
+		Obj("Board").GetComponentsInChildren<ChestManager>()[0].Action();
 		GlobalVars.Sprite.AddGold(123);
 		GlobalVars.Killed = 5;
-		int level = GlobalVars.Sprite.GetLevel(), strength = GlobalVars.Sprite.GetStrength(), items = GlobalVars.Inventory.GetPackage().Count;
-		string[] stage = BoardNames;
+		string[] stage = BoardNames.Where(n => n.StartsWith("Decors/") || n.StartsWith("Game/Chest")).ToArray();
+		string enemies = string.Join(",", Stage.GetEnemyList().Select(e => e.name + e.transform.localPosition + e.IsDead()));
 		Tap("GameUI/MiniMap/PauseBtn", 8.88f, 5);
 		Tap("PauseMenu/MainMenuBtn", 0, -2);
 		Run("frames 40");
@@ -212,7 +215,10 @@ public class GameSceneTests : Play
 		Assert.Equal(level, GlobalVars.Sprite.GetLevel());
 		Assert.Equal(strength, GlobalVars.Sprite.GetStrength());
 		Assert.Equal(items, GlobalVars.Inventory.GetPackage().Count);
-		Assert.Equal(stage.OrderBy(n => n), BoardNames.OrderBy(n => n));
+		Assert.Equal(stage.OrderBy(n => n), BoardNames.Where(n => n.StartsWith("Decors/") || n.StartsWith("Game/Chest")).OrderBy(n => n));
+		Assert.Equal(enemies, string.Join(",", Stage.GetEnemyList().Select(e => e.name + e.transform.localPosition + e.IsDead())));
+		Assert.Contains(")True", enemies);
+		Assert.True(Obj("Board").GetComponentsInChildren<ChestManager>()[0].IsOpen());
 		Assert.DoesNotContain("Error", GlobalVars.Text);
 	}
 
