@@ -13,6 +13,7 @@ public class ChestManager : Sprite
 	/// </summary>
 	public void Init (int ChestType, int Direction)
 	{
+		Type = "Chest";
 		if (ChestType == 0)
 			Size = "Small";
 		else

@@ -759,7 +759,7 @@ public class EnemyManager : Sprite {
 			return true;
 		}
 
-		if(type == "lightning") {
+		if(type == "Lightning") {
 			if(this.name == "Bat") {
 				Obj=Resources.Load("Effect/Missed");
 				GameObject Go=Instantiate(Obj,Offset,Quaternion.identity) as GameObject;
