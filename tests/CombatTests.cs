@@ -132,4 +132,83 @@ public class CombatTests : Play
 		Run("frames 30");
 		Assert.True(enemy.GetLife() < life);
 	}
+
+	/// <summary>Taps an object where it stands, then lets the input delay pass.</summary>
+	static void TapOn(string path)
+	{
+		Run(Tap(Obj(path).transform.position), "frames 10");
+	}
+
+	[Fact]
+	public void LevelUpGivesPointsThatTheCharacterAndSkillsPanelsSpend()
+	{
+		PlayerManager hero = NewGame("Warrior");
+		hero.AddExp(20);
+		Assert.Equal(2, hero.GetLevel());
+		Assert.Equal(200, hero.GetNextLevel());
+		Assert.Equal(13, hero.GetStrength());
+		Assert.Equal(5, hero.GetCaracPoints());
+		Assert.Equal(1, hero.GetMagicPoints());
+		Run("frames 1");
+		Assert.True(Obj("GameUI/Buttons/Plus").activeSelf);
+
+		Run("move GameUI/Buttons/SkillsBtn 8 -2", "click 8 -2", "frames 10");
+		Assert.True(GlobalVars.Inventory.IsOpen());
+		TapOn("Inventory/Character/PlusStr");
+		TapOn("Inventory/Character/PlusVit");
+		Assert.Equal(14, hero.GetStrength());
+		Assert.Equal(10, hero.GetVitality());
+		Assert.Equal(3, hero.GetCaracPoints());
+		Assert.Equal("14", Obj("Inventory/Character/Texts/StrengthTxt").GetComponent<TextMesh>().text);
+
+		TapOn("Inventory/Skills/PlusBtn2");
+		Assert.Equal(new[] { 1, 1, 0, 0, 0, 0, 0, 0 }, hero.GetSpells());
+		Assert.Equal(0, hero.GetMagicPoints());
+		Assert.Equal("Level 1\nNext:".Replace("\\n", "\n"), Obj("Inventory/Skills/Level2").GetComponent<TextMesh>().text);
+	}
+
+	static string Icon(int i) { return "GameUI/Aptitudes/Skills_" + i + "(Clone)"; }
+
+	[Fact]
+	public void SkillIconsSwitchAttacksAndAurasAndCastSpellsForEachClassPayingMana()
+	{
+		PlayerManager hero = NewGame("Warrior");
+		TapOn(Icon(3));
+		Assert.Equal(0, hero.GetAuraType());
+		TapOn(Icon(0));
+		Assert.Equal(3, hero.GetAttackType());
+		Assert.Equal(Obj(Icon(0)).transform.localPosition, Obj("GameUI/Aptitudes/SelectAttack").transform.localPosition);
+		Enemy(0.3f, -0.3f);
+		Run("click 0.3 -0.3", "frames 10");
+		float mana = hero.GetMana();
+		Run("send " + Hero + " Strike");
+		Assert.Equal(mana - 4.8f, hero.GetMana(), 3);
+		hero.AddMagicPoints();
+		hero.AddSpellPoint(3);
+		TapOn(Icon(3));
+		Assert.Equal(4, hero.GetAuraType());
+		Assert.NotNull(Obj("YellowCircle(Clone)"));
+
+		hero = NewGame("Archer");
+		TapOn(Icon(0));
+		Assert.Equal(1, hero.GetFlecheType());
+		Enemy(2.0f, -1.0f);
+		Run("click 2 -1", "frames 10");
+		mana = hero.GetMana();
+		Run("send " + Hero + " Shoot");
+		Assert.NotNull(Obj("Board/FireArrow(Clone)"));
+		Assert.Equal(mana - 2.5f, hero.GetMana(), 3);
+
+		hero = NewGame("Wizard");
+		hero.AddMagicPoints();
+		hero.AddSpellPoint(6);
+		hero.Touched(100f, null);
+		float life = hero.GetLife();
+		mana = hero.GetMana();
+		TapOn(Icon(6));
+		Assert.InRange(mana - hero.GetMana(), 22.9f, 23f);
+		Assert.Equal("MagicSE1", State);
+		Run("send " + Hero + " Cast");
+		Assert.Equal(life + 0.25f * hero.MaxLife, hero.GetLife(), 3);
+	}
 }
