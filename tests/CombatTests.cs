@@ -211,4 +211,71 @@ public class CombatTests : Play
 		Run("send " + Hero + " Cast");
 		Assert.Equal(life + 0.25f * hero.MaxLife, hero.GetLife(), 3);
 	}
+
+	/// <summary>A potion or gold on the floor at x, y, made as the stage drops one.</summary>
+	static Dropped Drop(string kind, float x, float y)
+	{
+		GameObject go = Object.Instantiate(Resources.Load("Game/" + kind), new Vector3(x, y), Quaternion.identity) as GameObject;
+		Dropped item = go.GetComponent<Dropped>();
+		item.transform.SetParent(GlobalVars.Stage.GetBoardHolder());
+		item.Init(1, 0, 1, kind);
+		GlobalVars.Stage.AddDroppedObj(item);
+		return item;
+	}
+
+	[Fact]
+	public void PotionButtonsDrinkAndPotionsPickedUpCountUp()
+	{
+		PlayerManager hero = NewGame("Wizard");
+		Drop("PotionLife", 0.5f, -0.4f);
+		Run("click 0.5 -0.4", "frames 20");
+		Assert.Equal(3, hero.GetPotionLife());
+
+		hero.Activate(0);
+		Enemy(2.0f, -1.0f);
+		Run("click 2 -1", "frames 10");
+		hero.Touched(100f, null);
+		float life = hero.GetLife(), mana = hero.GetMana();
+		Assert.True(mana < hero.MaxMana);
+		Run("move GameUI/Buttons/LifeBtn 8 -1", "move GameUI/Buttons/ManaBtn 8 1");
+		TapOn("GameUI/Buttons/LifeBtn");
+		TapOn("GameUI/Buttons/ManaBtn");
+		Assert.Equal(2, hero.GetPotionLife());
+		Assert.Equal(1, hero.GetPotionMana());
+		Assert.Equal(life + 0.25f * hero.MaxLife, hero.GetLife(), 3);
+		Assert.Equal(hero.MaxMana, hero.GetMana());
+		Assert.Equal(": 2", Obj("GameUI/Buttons/LifeTxt").GetComponent<TextMesh>().text);
+	}
+
+	static ChestManager Chest(float x, float y, int index)
+	{
+		ChestManager chest = GlobalVars.Stage.GetBoardHolder().GetComponentsInChildren<ChestManager>()[index];
+		chest.transform.position = new Vector3(x, y);
+		return chest;
+	}
+
+	[Fact]
+	public void ATapOnAChestWalksToItAndOpensIt()
+	{
+		PlayerManager hero = NewGame("Warrior");
+		int drops = GlobalVars.Stage.GetDroppedList().Count;
+		ChestManager chest = Chest(0.6f, -0.45f, 0);
+		Run("click 0.6 -0.45", "frames 30");
+		Assert.True(chest.IsOpen());
+		Assert.Equal("Open", chest.GetComponent<Animator>().state);
+		Assert.Equal(1, GlobalVars.Chests);
+		int dropped = GlobalVars.Stage.GetDroppedList().Count - drops;
+		Assert.True(dropped == 1 || dropped == 3);
+
+		chest = Chest(-0.6f, -0.45f, 1);
+		chest.Init(0, 1);
+		drops = GlobalVars.Stage.GetDroppedList().Count;
+		int projectiles = GlobalVars.Stage.GetBoardHolder().childCount;
+		Run("click -0.6 -0.45");
+		for (int i = 0; i < 30 && !chest.IsOpen(); i++)
+			Run("frames 1");
+		Assert.True(chest.IsOpen());
+		Assert.Equal(2, GlobalVars.Chests);
+		Assert.True(GlobalVars.Stage.GetDroppedList().Count == drops + 1 || GlobalVars.Stage.GetBoardHolder().childCount > projectiles);
+	}
 }
