@@ -278,4 +278,63 @@ public class CombatTests : Play
 		Assert.Equal(2, GlobalVars.Chests);
 		Assert.True(GlobalVars.Stage.GetDroppedList().Count == drops + 1 || GlobalVars.Stage.GetBoardHolder().childCount > projectiles);
 	}
+
+	static Dropped DropLoot(float x, float y)
+	{
+		GlobalVars.Stage.DropObject(new Vector3(x, y), 1);
+		return GlobalVars.Stage.GetDroppedList().Last();
+	}
+
+	[Fact]
+	public void GoldPotionsAndEquipmentOfTheClassArePickedUpOnTapUntilTheInventoryIsFull()
+	{
+		PlayerManager hero = NewGame("Wizard");
+		Dropped item = DropLoot(0.5f, -0.4f);
+		Run("click 0.5 -0.4", "frames 20");
+		Assert.Contains(item, GlobalVars.Inventory.GetPackage());
+		Assert.Contains(item.Type, new[] { "Armor", "Boots", "Helmet", "Necklace", "Staff" });
+		Assert.InRange(item.GetRare(), 0, 2);
+		Assert.Equal(1, GlobalVars.Objects);
+
+		Drop("Gold", 0.5f, -0.4f);
+		Run("click 0.5 -0.4", "frames 20");
+		Assert.InRange(hero.GetGold(), 1, 9);
+
+		while (!GlobalVars.Inventory.IsFull())
+			GlobalVars.Inventory.PickUp(DropLoot(3f, 3f));
+		Run("frames 1");
+		Assert.True(Obj("GameUI/Buttons/Full").activeSelf);
+		item = DropLoot(-0.5f, -0.4f);
+		Run("click -0.5 -0.4", "frames 20");
+		Assert.True(item.IsFloor());
+		Assert.DoesNotContain(item, GlobalVars.Inventory.GetPackage());
+	}
+
+	[Fact]
+	public void AchievementsUnlockInPlayShowAndAreKeptInStats()
+	{
+		PlayerManager hero = NewGame("Warrior");
+		GlobalVars.Achiev3 = GlobalVars.Achiev4 = GlobalVars.Achiev7 = false;
+		GlobalVars.TotalKilled = 999;
+		EnemyManager enemy = Enemy(0.3f, -0.3f);
+		Run("click 0.3 -0.3", "frames 1");
+		for (int i = 0; i < 2000 && !enemy.IsDead(); i++)
+			Run("send " + Hero + " Strike");
+		Assert.True(GlobalVars.Achiev3);
+		Run("frames 10");
+		GameObject shown = Host.RootObjects.Single(o => o.GetComponent<SpriteRenderer>() != null && o.GetComponent<SpriteRenderer>().sortingLayerName == "GUI");
+		Assert.Equal("Achievements_4", shown.GetComponent<SpriteRenderer>().sprite.name);
+
+		while (hero.GetLevel() < 10)
+			hero.AddExp(40);
+		Assert.True(GlobalVars.Achiev4);
+		hero.AddGold(999999);
+		Assert.True(GlobalVars.Achiev7);
+
+		Run("send Stage Save");
+		string stats = File.ReadAllText(Path.Combine(Data, "Stats.dat"));
+		Assert.Contains("\"Achiev3\":true", stats);
+		Assert.Contains("\"Achiev4\":true", stats);
+		Assert.Contains("\"TotalKilled\":1000", stats);
+	}
 }
