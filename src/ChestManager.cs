@@ -319,7 +319,6 @@ public class ChestManager : Sprite
 	}
 	public void Load (ChestDatas Chest)
 	{
-		// Type is set here because a loaded chest does not go through Init.
 		Type = "Chest";
 		gameObject.name = Chest.Path;
 		float posx = Chest.PosX;

@@ -35,7 +35,7 @@ public class MagicBall : MonoBehaviour
     /// <param name="Dest">Coordonnées du tir.</param>
     public virtual void Init(Vector3 Dest)
     {
-        Type = name.Replace("(Clone)", string.Empty);
+        Type = name.Replace("(Clone)", "");
         int IntBonus = (int)System.Math.Floor((float)GlobalVars.Sprite.GetIntelligence() / 8);
 
         List<int> Spells = GlobalVars.Sprite.GetSpells();
@@ -93,7 +93,7 @@ public class MagicBall : MonoBehaviour
     /// <param name="Attacker">Ennemi attaquant.</param>
     public virtual void InitEnemy(Vector3 Dest, EnemyManager Attacker = null)
     {
-        Type = name.Replace("(Clone)", string.Empty);
+        Type = name.Replace("(Clone)", "");
         // Détermine les dégâts selon le type de sort.
         float mini = 0, maxi = 0;
         if (Type == "FireBall")
