@@ -991,12 +991,14 @@ public class StageManager : MonoBehaviour
             go = Instantiate(resource, new Vector3(XPos, YPos), Quaternion.identity) as GameObject;
             go.transform.SetParent(boardHolder);
             Blacksmith = go.GetComponent<SellerManager>();
+            Blacksmith.Type = resource.name;
             XPos = (StartPos.x + 1.5f) * 0.64f + 0.64f * StartPos.y;
             YPos = (StartPos.x + 1.5f) * 0.48f - 0.48f * StartPos.y;
             resource = Resources.Load("Decors/Healer");
             go = Instantiate(resource, new Vector3(XPos, YPos), Quaternion.identity) as GameObject;
             go.transform.SetParent(boardHolder);
             Healer = go.GetComponent<SellerManager>();
+            Healer.Type = resource.name;
         }
 
         if (Boss)
