@@ -248,7 +248,8 @@ namespace UnityEngine
 		}
 
 		// Finds an active object by name or path; a name or path that no object holds at all is
-		// made there, as the missing scene would have held it.
+		// made there, as the missing scene would have held it (under the object of the path's first
+		// name, root or not, as Unity's Find starts a path anywhere).
 		public static GameObject Find(string name)
 		{
 			string[] parts = name.Trim('/').Split('/');
@@ -264,7 +265,7 @@ namespace UnityEngine
 			foreach (string part in parts)
 			{
 				Transform next = parent == null
-					? Host.Roots.FirstOrDefault(r => r.name == part)?.transform
+					? (Host.Roots.FirstOrDefault(r => r.name == part) ?? Host.AllObjects().FirstOrDefault(o => o.name == part && !o.destroyed))?.transform
 					: parent.children.FirstOrDefault(c => c.name == part);
 				if (next == null)
 				{
