@@ -8,18 +8,6 @@ using Xunit;
 /// <summary>The Game scene: new game, stages, walking, town portal, pause menu, save and load, slots, banner.</summary>
 public class GameSceneTests : Play
 {
-	public GameSceneTests()
-	{
-		// The scripts keep these between scenes; each test starts a fresh run.
-		GlobalVars.Load = false;
-		GlobalVars.Slot = 0;
-		GlobalVars.Classe = "Wizard";
-		GlobalVars.Pause = 0;
-		GlobalVars.Banner = null;
-		GlobalVars.Text = string.Empty;
-		GlobalVars.MaxStage = GlobalVars.CurrentStage = GlobalVars.Killed = 0;
-	}
-
 	static StageManager Stage { get { return GlobalVars.Stage; } }
 	static Vector3 Board { get { return Stage.GetBoardHolder().position; } }
 	static string[] BoardNames { get { return Stage.GetBoardHolder().Cast<Transform>().Select(t => t.name).ToArray(); } }

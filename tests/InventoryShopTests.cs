@@ -12,9 +12,6 @@ public class InventoryShopTests : Play
 	static void NewGame(string classe)
 	{
 		GlobalVars.Classe = classe;
-		GlobalVars.Load = false;
-		GlobalVars.Slot = 0;
-		GlobalVars.Pause = 0;
 		Start("Game");
 		Run("frames 5", "move GameUI/Buttons/InventoryBtn 3 -2.5");
 	}
