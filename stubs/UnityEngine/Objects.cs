@@ -31,23 +31,23 @@ namespace UnityEngine
 
 		internal Object ShallowCopy() { return (Object)MemberwiseClone(); }
 
-		public static Object Instantiate(Object original) { return Instantiate(original, null, false, null); }
+		public static Object Instantiate(Object original) { return Instantiate(original, null, null); }
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
 		{
-			return Instantiate(original, position, true, null, rotation);
+			return Instantiate(original, position, null, rotation);
 		}
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
 		{
-			return Instantiate(original, position, true, parent, rotation);
+			return Instantiate(original, position, parent, rotation);
 		}
-		public static Object Instantiate(Object original, Transform parent) { return Instantiate(original, null, false, parent); }
+		public static Object Instantiate(Object original, Transform parent) { return Instantiate(original, null, parent); }
 		public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
 		{
 			return (T)Instantiate((Object)original, position, rotation);
 		}
 
-		static Object Instantiate(Object original, Vector3? position, bool placed, Transform parent, Quaternion rotation = default)
+		static Object Instantiate(Object original, Vector3? position, Transform parent, Quaternion rotation = default)
 		{
 			if (!Alive(original))
 				throw new ArgumentException("The Object you want to instantiate is null.");
@@ -61,8 +61,8 @@ namespace UnityEngine
 				if (pair.Value is Component comp)
 					comp.RemapFields(map);
 			Transform t = copy.transform;
-			if (parent != null) t.SetParent(parent, !placed);
-			if (placed) { t.position = position.Value; t.rotation = rotation; }
+			if (parent != null) t.SetParent(parent, position == null);
+			if (position != null) { t.position = position.Value; t.rotation = rotation; }
 			copy.Enter();
 			return original is Component ? map[original] : copy;
 		}
