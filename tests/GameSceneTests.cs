@@ -43,7 +43,7 @@ public class GameSceneTests : Play
 		Assert.Same(GlobalVars.Sprite, hero);
 		Assert.Equal("Warrior", hero.Classe);
 		Assert.Equal(1, hero.GetLevel());
-		Assert.Equal(44 * 36, BoardNames.Count(n => n.StartsWith("Decors/Textures/Sol;")));
+		Assert.Equal(42 * 34, BoardNames.Count(n => n.StartsWith("Decors/Textures/Sol;")));
 		Assert.Equal("Blacksmith", Obj("Board/Blacksmith(Clone)").GetComponent<SellerManager>().Type);
 		Assert.Equal("Healer", Obj("Board/Healer(Clone)").GetComponent<SellerManager>().Type);
 		Assert.NotNull(Obj("Board/Camp(Clone)"));
@@ -54,6 +54,40 @@ public class GameSceneTests : Play
 		Assert.Equal(0, PlayerPrefs.GetInt("0_MaxStage", -1));
 		Assert.True(Saved("0_Stage_0.dat") && Saved("0Player.dat") && Saved("0Inventory.dat"));
 		Assert.DoesNotContain("Error", GlobalVars.Text);
+	}
+
+	/// <summary>The board position of a grid cell, as the stage places what stands on it.</summary>
+	static Vector3 Cell(int i, int j) { return new Vector3(i * 0.64f + 0.64f * j, i * 0.48f - 0.48f * j); }
+
+	/// <summary>An enemy's fire ball thrown at the hero from there.</summary>
+	static MagicBall Cast(Vector3 from)
+	{
+		MagicBall ball = ((GameObject)Object.Instantiate(Resources.Load("Projectiles/Sprite/FireBall"), from, Quaternion.identity)).GetComponent<MagicBall>();
+		ball.transform.SetParent(Stage.GetBoardHolder());
+		ball.InitEnemy(Vector3.zero, null);
+		return ball;
+	}
+
+	[Fact]
+	public void GridsGiveWallsAndEnemiesAndOnlyEnemiesOnTheScreenAct()
+	{
+		Start("Game");
+		Run("frames 3");
+		Assert.Contains(BoardNames, n => n.StartsWith("Decors/Textures/Mur"));
+		EnemyManager far = Stage.GetEnemyList().Single(e => e.transform.localPosition == Cell(30, 12));
+		EnemyManager near = Stage.GetEnemyList().Single(e => e.transform.localPosition == Cell(20, 20));
+		near.transform.position = new Vector3(1.5f, 0.2f);
+		MagicBall[] balls = { Cast(far.transform.position), Cast(near.transform.position) };
+		Run("frames 2");
+		Assert.True(balls[0] == null && balls[1] != null);
+		Run("frames 40");
+		Assert.Equal(Cell(30, 12), far.transform.localPosition);
+		Assert.True(near.transform.position.magnitude < 1.2f);
+
+		NextStage();
+		Assert.Contains(BoardNames, n => n.StartsWith("Decors/Textures/Mur"));
+		Assert.Contains(BoardNames, n => n.StartsWith("Decors/Textures/Coin"));
+		Assert.True(Stage.GetEnemyList().Count > 2);
 	}
 
 	[Fact]
@@ -110,6 +144,8 @@ public class GameSceneTests : Play
 		EnemyManager boss = Stage.GetEnemyList().Single(e => e.name == "BeetleQueen");
 		Assert.NotNull(boss.transform.Find("GreenCircle(Clone)"));
 		Assert.DoesNotContain("End(Clone)", BoardNames);
+		Run("click -5.12 -2.88", "frames 150");
+		Assert.False(Obj("GameUI/NextLevel").activeSelf);
 
 		boss.Touched(1e6f);
 		Assert.True(boss.IsDead());

@@ -99,8 +99,20 @@ namespace UnityEngine
 			set { mat = value; }
 		}
 		public Material sharedMaterial { get { return material; } set { material = value; } }
-		/// <summary>Nothing is culled: visible while its object is active.</summary>
-		public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
+		/// <summary>Visible while active and its bounds meet the main camera's view.</summary>
+		public bool isVisible
+		{
+			get
+			{
+				if (!enabled || !gameObject.activeInHierarchy) return false;
+				Camera cam = Camera.main;
+				Vector3 c = cam.transform.position;
+				Vector3 view = new Vector3(2f * cam.orthographicSize * cam.aspect, 2f * cam.orthographicSize, 0f);
+				Bounds b = bounds;
+				b.center = new Vector3(b.center.x, b.center.y, 0f);
+				return b.Intersects(new Bounds(new Vector3(c.x, c.y, 0f), view));
+			}
+		}
 		public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.Scale(Vector3.one, Abs(transform.lossyScale))); } }
 		internal static Vector3 Abs(Vector3 v) { return new Vector3(Math.Abs(v.x), Math.Abs(v.y), 0f); }
 		internal override void ResetCopy() { if (mat != null) mat = new Material { color = mat.color }; }
