@@ -150,8 +150,8 @@ public class ObjectInfo : MonoBehaviour
     }
 
     /// <summary>
-    /// Hit test of the cursor against a 0.16 by 0.2 area around the trash icon, using the same
-    /// camera depth as the menus.
+    /// Hit test of the cursor against a 0.16 by 0.2 area around the trash icon, while it is shown,
+    /// using the same camera depth as the menus.
     /// </summary>
     public bool CheckTrashBtn()
     {
@@ -162,7 +162,7 @@ public class ObjectInfo : MonoBehaviour
         float X = Trash.transform.position.x;
         float Y = Trash.transform.position.y;
 
-        if (worldPos.x > X - 0.08f && worldPos.x < X + 0.08f && worldPos.y > Y - 0.10f && worldPos.y < Y + 0.10f)
+        if (Trash.activeInHierarchy && worldPos.x > X - 0.08f && worldPos.x < X + 0.08f && worldPos.y > Y - 0.10f && worldPos.y < Y + 0.10f)
             Clicked = true;
 
         return Clicked;

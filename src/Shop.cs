@@ -286,6 +286,12 @@ public class Shop : MonoBehaviour {
 		}
 	}
 
+	// Le magasin détruit avec sa scène ne reçoit plus la récompense de la vidéo partagée
+	void OnDestroy(){
+		if (Video != null)
+			Video.OnAdRewarded -= HandleVideoRewarded;
+	}
+
 	public void Unselect(){
 		ArticleInfo.transform.localPosition = new Vector3 (10, 0);
 		Selected.transform.localPosition = new Vector3 (10, 0);

@@ -94,6 +94,26 @@ public class InventoryShopTests : Play
 	}
 
 	[Fact]
+	public void AHiddenTrashIconIsNoButton()
+	{
+		NewGame("Warrior");
+		Give<Helmet>("Helmet", 2);
+		Tap(3, -2.5f);
+		Run("move Inventory/Close 3 2.5");
+		Tap(1.13f, 1.386f);
+		Tap(-1.14f, -0.18f);
+		Assert.Equal("Basic Sword", Text("Inventory/ObjectInfo/TitreTxt"));
+		Assert.False(Obj("Inventory/ObjectInfo/Trash").activeSelf);
+		var lines = new List<string>();
+		System.Action<string> log = Host.Log;
+		Host.Log = lines.Add;
+		try { Tap("Inventory/ObjectInfo/Trash"); }
+		finally { Host.Log = log; }
+		Assert.DoesNotContain(lines, l => l.StartsWith("[exception]"));
+		Assert.Single(Pack);
+	}
+
+	[Fact]
 	public void OnlyTheWarriorTakesShieldsAndEachClassItsWeapon()
 	{
 		NewGame("Wizard");
@@ -179,6 +199,9 @@ public class InventoryShopTests : Play
 	{
 		// The ad service's instance outlives scenes; each test starts with a new one.
 		typeof(RewardBasedVideoAd).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		NewGame("Wizard");
+		Run("frames 30");
+		// A second visit: the shop of the first, gone with its scene, pays no more.
 		NewGame("Wizard");
 		Run("frames 30");
 		Assert.Equal(0, Gold);

@@ -210,6 +210,7 @@ namespace UnityEngine
 
 		internal void RemoveComponent(Component c)
 		{
+			if (c is MonoBehaviour mb && mb.awoken) Host.Call(mb, "OnDestroy");
 			c.destroyed = true;
 			components.Remove(c);
 		}
@@ -218,7 +219,11 @@ namespace UnityEngine
 		{
 			if (destroyed) return;
 			foreach (Transform child in transform.children.ToArray()) child.gameObject.Kill();
-			foreach (Component c in components) c.destroyed = true;
+			foreach (Component c in components)
+			{
+				if (c is MonoBehaviour mb && mb.awoken) Host.Call(mb, "OnDestroy");
+				c.destroyed = true;
+			}
 			destroyed = true;
 			if (transform.parent != null) transform.parent.children.Remove(transform);
 			Host.Roots.Remove(this);
