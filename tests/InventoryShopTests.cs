@@ -29,6 +29,17 @@ public class InventoryShopTests : Play
 
 	static string Text(string path) { return Obj(path).GetComponent<TextMesh>().text; }
 
+	// The lines that the engine logs while it runs.
+	static List<string> Logged(System.Action run)
+	{
+		var lines = new List<string>();
+		System.Action<string> log = Host.Log;
+		Host.Log = lines.Add;
+		try { run(); }
+		finally { Host.Log = log; }
+		return lines;
+	}
+
 	static int Gold { get { return GlobalVars.Sprite.GetGold(); } }
 
 	static List<Dropped> Pack { get { return GlobalVars.Inventory.GetPackage().Where(d => d != null).ToList(); } }
@@ -104,12 +115,7 @@ public class InventoryShopTests : Play
 		Tap(-1.14f, -0.18f);
 		Assert.Equal("Basic Sword", Text("Inventory/ObjectInfo/TitreTxt"));
 		Assert.False(Obj("Inventory/ObjectInfo/Trash").activeSelf);
-		var lines = new List<string>();
-		System.Action<string> log = Host.Log;
-		Host.Log = lines.Add;
-		try { Tap("Inventory/ObjectInfo/Trash"); }
-		finally { Host.Log = log; }
-		Assert.DoesNotContain(lines, l => l.StartsWith("[exception]"));
+		Assert.DoesNotContain(Logged(() => Tap("Inventory/ObjectInfo/Trash")), l => l.StartsWith("[exception]"));
 		Assert.Single(Pack);
 	}
 
@@ -216,11 +222,7 @@ public class InventoryShopTests : Play
 	[Fact]
 	public void AndroidAdStartHandsTheAppIdToMobileAds()
 	{
-		var lines = new List<string>();
-		System.Action<string> log = Host.Log;
-		Host.Log = lines.Add;
-		try { GoogleMobileAds.Android.MobileAdsClient.Instance.Initialize("app-7"); }
-		finally { Host.Log = log; }
+		List<string> lines = Logged(() => GoogleMobileAds.Android.MobileAdsClient.Instance.Initialize("app-7"));
 		Assert.Contains("[java] com.google.android.gms.ads.MobileAds.initialize(com.unity3d.player.UnityPlayer.currentActivity, app-7)", lines);
 	}
 }
