@@ -30,12 +30,12 @@ public static class Scenes
 				Menu<AchievMenu>();
 				break;
 			case "Game":
+				Root("Inventory").AddComponent<Inventory>();
 				GameObject stage = Root("Stage");
 				stage.AddComponent<StageManager>();
 				stage.AddComponent<Fading>();
 				stage.AddComponent<InputManager>();
 				Root("GameUI").AddComponent<GameUI>();
-				Root("Inventory").AddComponent<Inventory>();
 				Root("Shop").AddComponent<Shop>();
 				Root("PauseMenu").AddComponent<PauseMenu>();
 				break;

@@ -247,6 +247,22 @@ public class GameSceneTests : Play
 	}
 
 	[Fact]
+	public void AGameLoadedFromItsFirstSaveStrikesWithTheClassWeapon()
+	{
+		GlobalVars.Classe = "Warrior";
+		Start("Game");
+		Run("frames 3");
+		GlobalVars.Load = true;
+		Start("Game");
+		Run("frames 3", "add Warrior(Clone)/Chest AnimManager");
+		EnemyManager enemy = Stage.GetEnemyList()[0];
+		enemy.transform.position = new Vector3(0.3f, -0.3f);
+		float life = enemy.GetLife();
+		Run("click 0.3 -0.3", "frames 1", "send Warrior(Clone)/Chest Strike");
+		Assert.True(enemy.GetLife() < life);
+	}
+
+	[Fact]
 	public void ABossHallSaveResumesAtTheStageBefore()
 	{
 		Start("Game");
