@@ -597,7 +597,7 @@ public class EnemyManager : Sprite {
 			Aura.transform.SetParent(this.transform,false);
 		} else if(this.name == "IceDaemon") { 
 			SpecialDesc = "Ice immunity";
-		} else if(this.name == "Lavatroll" || this.name == "Fireskelet" || this.name == "Daemon") { 
+		} else if(this.name == "LavaTroll" || this.name == "FireSkelet" || this.name == "Daemon") { 
 			SpecialDesc = "Fire immunity";
 		} else if(this.name == "Bat") { 
 			SpecialDesc = "Lightning immunity";
@@ -737,7 +737,7 @@ public class EnemyManager : Sprite {
 		} else if(this.name == "IceDaemon" && type == "Ice") {
 			type = "";
 		} else if(type == "Fire") {
-			if(this.name == "Lavatroll" || this.name == "Fireskelet" || this.name == "Daemon" || this.name ==  "Diable") { 
+			if(this.name == "LavaTroll" || this.name == "FireSkelet" || this.name == "Daemon" || this.name ==  "Diable") { 
 				type = "";
 				if(magic == true) {
 					Obj=Resources.Load("Effect/Missed");

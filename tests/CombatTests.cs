@@ -140,6 +140,23 @@ public class CombatTests : Play
 	}
 
 	[Fact]
+	public void LavaTrollAndFireSkeletAreFireImmuneAndOtherEnemiesAreNot()
+	{
+		NewGame("Wizard");
+		foreach (string path in new[] { "Enfer/LavaTroll", "Enfer/FireSkelet", "Enfer/FireSpider" })
+		{
+			EnemyManager enemy = ((GameObject)Object.Instantiate(Resources.Load("Enemies/" + path), new Vector3(20, 20), Quaternion.identity)).GetComponent<EnemyManager>();
+			enemy.Init(false);
+			Run("frames 1");
+			float life = enemy.GetLife();
+			enemy.Touched(10, "Fire", true);
+			bool immune = path != "Enfer/FireSpider";
+			Assert.Equal(immune, enemy.GetLife() == life);
+			Assert.Equal(immune, enemy.GetDesc() == "Fire immunity");
+		}
+	}
+
+	[Fact]
 	public void LevelUpGivesPointsThatTheCharacterAndSkillsPanelsSpend()
 	{
 		PlayerManager hero = NewGame("Warrior");
