@@ -449,5 +449,6 @@ public class Arme : Dropped
         // Fixed to the top-aspect multipliers, whatever the type or aspect.
         DegatMin = 3 * Level;
         DegatMax = 4 * Level;
+        Main = "Damage: " + DegatMin + " - " + DegatMax;
     }
 }

@@ -21,8 +21,8 @@ public class BannerAds : MonoBehaviour
 
         try
         {
-            // Banner placed at x 50 and y Screen.height - 50.
-            GlobalVars.Banner = new BannerView(adUnitId, AdSize.Banner, 50, Screen.height - 50);
+            // Banner placed at x 50 and 50 above the screen's bottom, in density-independent units.
+            GlobalVars.Banner = new BannerView(adUnitId, AdSize.Banner, 50, (int)(Screen.height * 160 / Screen.dpi) - 50);
 
             var request = new AdRequest.Builder().Build();
             GlobalVars.Banner.LoadAd(request);

@@ -77,11 +77,11 @@ public class EnemyManager : Sprite {
 		if(Dead) {
 			Play("Dead");
 			// On stages where CurrentStage % 5 == 4, corpses are never faded or destroyed. Only
-			// the aura and shadow are removed, once, so the corpse stays available for a revive.
+			// the aura is removed and the shadow hidden, once, so the corpse stays available for a revive.
 			if(GlobalVars.CurrentStage%5 == 4) {
 				if(Aura != null) {
 					DestroyImmediate(Aura.gameObject);
-					DestroyImmediate(Shadow.gameObject);
+					Shadow.SetActive(false);
 					Aura = null;
 				}
 				return;
@@ -478,6 +478,7 @@ public class EnemyManager : Sprite {
 		GameObject Go = Instantiate(Obj,this.transform.position,Quaternion.identity) as GameObject;
 		Go.transform.SetParent(this.transform);
 
+		Shadow.SetActive(true);
 		Dead = false;
 		Restart();
 	}

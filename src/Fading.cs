@@ -22,7 +22,9 @@ public class Fading : MonoBehaviour
 	void OnGUI()
 	{
 		// alpha will change according to Fading Direction --- Time.delatTime makes it Independant from pc speed
-		alpha += fadeDir * fadeSpeed * Time.deltaTime;
+		// Once a frame: OnGUI also runs for the layout and input events
+		if (Event.current.type == EventType.Repaint)
+			alpha += fadeDir * fadeSpeed * Time.deltaTime;
 		// Limitation of Alpha to float values between 0 and 1
 		alpha = Mathf.Clamp01 (alpha);
 

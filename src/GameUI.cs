@@ -134,7 +134,7 @@ public class GameUI : MonoBehaviour {
 			// The banner is created on the first frame it is needed and then kept in GlobalVars.
 			if(GlobalVars.Banner == null)
 				LoadBannerAds();
-			if(!Show) {
+			if(!Show && GlobalVars.Banner != null) {
 				Show = true;
 				GlobalVars.Banner.Show();
 			}
@@ -413,7 +413,6 @@ public class GameUI : MonoBehaviour {
 			SelectAura.transform.localPosition = Capacities[Capacity].transform.localPosition;
 	}
 	public void Disable(int Capacity) {
-		HideTuto(2);
 		SelectAttack.transform.localPosition = new Vector3(10, 10);
 		SelectAura.transform.localPosition = new Vector3(10, 10);
 	}
@@ -512,7 +511,7 @@ public class GameUI : MonoBehaviour {
 		try {
 			// The banner is hidden right after loading; Update shows it when play is not paused.
 			// Failures are logged to GlobalVars.Text instead of stopping the frame.
-			GlobalVars.Banner = new BannerView(unitId, AdSize.Banner, 50, Screen.height-50);
+			GlobalVars.Banner = new BannerView(unitId, AdSize.Banner, 50, (int)(Screen.height*160/Screen.dpi)-50);
 			AdRequest request = new AdRequest.Builder().Build();
 			GlobalVars.Banner.LoadAd(request);
 			GlobalVars.Banner.Hide();

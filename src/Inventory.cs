@@ -2297,9 +2297,9 @@ public class Inventory : MonoBehaviour {
 			// The binder restricts which types the save file can make the formatter create. An
 			// unexpected type makes Deserialize throw.
 			bin.Binder = new InventoryBinder();
-			FileStream file = File.Open(DataPath, FileMode.Open);
-			InvDatas data = (InvDatas)bin.Deserialize(file);
-			file.Close();
+			InvDatas data;
+			using(FileStream file = File.Open(DataPath, FileMode.Open))
+				data = (InvDatas)bin.Deserialize(file);
 
 			if(data.Head != null){
 				rare = data.Head.Rare;

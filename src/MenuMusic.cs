@@ -23,12 +23,13 @@ public class MenuMusic : MonoBehaviour
 
     private void Update()
     {
-        // Entering the Game scene stops the music and clears the flag, so the next menu instance
-        // starts it again.
+        // Entering the Game scene stops the music, clears the flag and lets the kept object go, so
+        // the next menu instance starts it again.
         if (SceneManager.GetActiveScene().name == "Game")
         {
             GetComponent<AudioSource>().Stop();
             AudioBegin = false;
+            Destroy(gameObject);
         }
     }
 }

@@ -134,10 +134,9 @@ public class ObjectInfo : MonoBehaviour
         else //Boite a droite de l'objet
             newPos = new Vector3(Position.x + Siz.x / 2f + 0.10f, Position.y - 0.1f);
 
-        // The checks treat newPos.y as the top edge and newPos.x as the centre for the right side,
-        // but as the left edge for the left side.
-        if (newPos.x < Stage.min.x)
-            newPos.x = Stage.min.x;
+        // The checks treat newPos.y as the top edge and newPos.x as the centre.
+        if (newPos.x - Siz.x / 2f < Stage.min.x)
+            newPos.x = Stage.min.x + Siz.x / 2f;
         if (newPos.y - Siz.y < Stage.min.y)
             newPos.y = Stage.min.y + Siz.y;
         if (newPos.x + Siz.x / 2f > Stage.max.x)

@@ -308,7 +308,8 @@ public class PauseMenu : MonoBehaviour
         yield return new WaitForSeconds(fadeTime);
 
         // The stage is saved and then deleted before loading Main, so the run is kept on disk.
-        GlobalVars.Banner.Destroy();
+        if (GlobalVars.Banner != null)
+            GlobalVars.Banner.Destroy();
         GlobalVars.Banner = null;
         GlobalVars.Stage.Save();
         GlobalVars.Stage.DeleteStage();
@@ -320,7 +321,8 @@ public class PauseMenu : MonoBehaviour
         float fadeTime = GlobalVars.Stage.gameObject.GetComponent<Fading>().BeginFade(1);
         yield return new WaitForSeconds(fadeTime);
 
-        GlobalVars.Banner.Destroy();
+        if (GlobalVars.Banner != null)
+            GlobalVars.Banner.Destroy();
         // Quitting saves too, so no progress is lost.
         GlobalVars.Stage.Save();
         Application.Quit();

@@ -580,7 +580,7 @@ public class PlayerManager : MonoBehaviour
 		//
 
 		} else {
-			if (CurrentSpell != string.Empty) {
+			if (CurrentSpell != string.Empty && Magic == 0) {
 				Action = true;
 				ActionNb = 0;
 				if (CurrentSpell == "Healing") {
@@ -705,8 +705,7 @@ public class PlayerManager : MonoBehaviour
 				transform.localScale = new Vector3(-1f, 1f);
 				Play("RunningSE");
 				Direction = 0;
-			}
-			if (Destination.x > 0) {
+			} else if (Destination.x > 0) {
 				transform.localScale = new Vector3(1f, 1f);
 				Play("RunningSE");
 				Direction = 0;

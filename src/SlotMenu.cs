@@ -65,9 +65,9 @@ public class SlotMenu : MonoBehaviour
                 if (File.Exists(Path))
                 {
                     BinaryFormatter bf = new BinaryFormatter();
-                    FileStream file = File.Open(Path, FileMode.Open);
-                    InvDatas data = (InvDatas)bf.Deserialize(file);
-                    file.Close();
+                    InvDatas data;
+                    using (FileStream file = File.Open(Path, FileMode.Open))
+                        data = (InvDatas)bf.Deserialize(file);
                     if (data.Head == null)
                         Aspect = 0;
                     else

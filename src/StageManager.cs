@@ -1801,9 +1801,9 @@ public class StageManager : MonoBehaviour
         if (File.Exists(FileName))
         {
             BinaryFormatter bf = new BinaryFormatter();
-            FileStream file = File.Open(FileName, FileMode.Open);
-            StageDatas Data = (StageDatas)bf.Deserialize(file);
-            file.Close();
+            StageDatas Data;
+            using (FileStream file = File.Open(FileName, FileMode.Open))
+                Data = (StageDatas)bf.Deserialize(file);
             
             // Charger les variables du Stage
             StartPos = new Vector3(Data.StartPosX, Data.StartPosY);
@@ -1920,6 +1920,9 @@ public class StageManager : MonoBehaviour
             // Générer les ennemis
             foreach (EnemyDatas eD in Data.Enemies)
             {
+                // Le boss du hall est remis par InitDecors
+                if (eD.Boss == 2)
+                    continue;
                 path = eD.Path;
                 GameObject go = Instantiate(Resources.Load(path), Vector3.zero, Quaternion.identity) as GameObject;
                 EnemyManager Enemy = go.GetComponent<EnemyManager>();

@@ -227,6 +227,16 @@ public class CombatTests : Play
 		Assert.Equal("MagicSE1", State);
 		Run("send " + Hero + " Cast");
 		Assert.Equal(life + 0.25f * hero.MaxLife, hero.GetLife(), 3);
+
+		// Queued while the magic cooldown runs, the spell waits for it, then casts.
+		Run("send " + Hero + " MagicEnd");
+		hero.Touched(100f, null);
+		life = hero.GetLife();
+		TapOn(Icon(6));
+		for (int i = 0; i < 30 && !State.StartsWith("Magic"); i++)
+			Run("frames 1");
+		Run("send " + Hero + " Cast");
+		Assert.True(hero.GetLife() > life);
 	}
 
 	/// <summary>A potion or gold on the floor at x, y, made as the stage drops one.</summary>

@@ -157,6 +157,17 @@ public class GameSceneTests : Play
 	}
 
 	[Fact]
+	public void TappingTheExperienceHintShowsTheSkillHint()
+	{
+		Start("Game");
+		Run("frames 3");
+		GlobalVars.GameUI.ShowTuto(1);
+		Tap("GameUI/Aptitudes/TutoExp", 3, 0);
+		Assert.False(Obj("GameUI/Aptitudes/TutoExp").activeSelf);
+		Assert.True(Obj("GameUI/Aptitudes/TutoMagie").activeSelf);
+	}
+
+	[Fact]
 	public void TheTownPortalLeadsToTheCampAndBackToTheSameStageAndPlace()
 	{
 		Start("Game");
@@ -285,6 +296,8 @@ public class GameSceneTests : Play
 		Stage.SetPlayerPos(end + new Vector3(0, 2));
 		Assert.Equal(Board, there);
 		Assert.DoesNotContain("Error", GlobalVars.Text);
+		NextStage();
+		Assert.Single(Stage.GetEnemyList(), e => e.name == "BeetleQueen");
 	}
 
 	[Fact]

@@ -28,6 +28,9 @@ public class MenuTests : Play
 		var banner = (LocalBannerClient)GlobalVars.Banner.Client;
 		Assert.True(banner.Loaded);
 		Assert.False(banner.Shown);
+		// The screen fades in at 0.8 a second, whatever the GUI events of a frame.
+		Run("frames 14");
+		Assert.Equal(0.6f, GUI.color.a, 2);
 	}
 
 	[Fact]

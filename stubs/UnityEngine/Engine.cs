@@ -44,6 +44,8 @@ namespace UnityEngine
 	{
 		public static int width { get { return 1280; } }
 		public static int height { get { return 720; } }
+		/// <summary>A 720p phone's density (xhdpi): two pixels a density-independent unit.</summary>
+		public static float dpi { get { return 320f; } }
 	}
 
 	public class Camera : Behaviour

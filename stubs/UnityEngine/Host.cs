@@ -105,7 +105,7 @@ namespace UnityEngine
 				.Where(m => m.enabled && !m.destroyed).ToArray();
 		}
 
-		/// <summary>One frame: Start of new scripts, Update, coroutines, OnGUI, then destroys and a scene load.</summary>
+		/// <summary>One frame: Start of new scripts, Update, coroutines, OnGUI (Layout, Repaint), then destroys and a scene load.</summary>
 		public static void Frame()
 		{
 			Time.Advance();
@@ -125,8 +125,12 @@ namespace UnityEngine
 					catch (Exception e) { co.done = true; Report(e); }
 					if (co.done) mb.coroutines.Remove(co);
 				}
-			foreach (MonoBehaviour mb in Running())
-				if (mb.started && !mb.destroyed && mb.gameObject.activeInHierarchy) Call(mb, "OnGUI");
+			foreach (EventType type in new[] { EventType.Layout, EventType.Repaint })
+			{
+				Event.current = new Event { type = type };
+				foreach (MonoBehaviour mb in Running())
+					if (mb.started && !mb.destroyed && mb.gameObject.activeInHierarchy) Call(mb, "OnGUI");
+			}
 			EndFrame();
 		}
 

@@ -197,6 +197,15 @@ namespace UnityEngine
 		public static float volume { get; set; } = 1f;
 	}
 
+	public enum EventType { Layout, Repaint }
+
+	/// <summary>The GUI event that OnGUI handles: the host sends a Layout, then a Repaint, each frame.</summary>
+	public class Event
+	{
+		public EventType type;
+		public static Event current { get; internal set; } = new Event { type = EventType.Repaint };
+	}
+
 	public static class GUI
 	{
 		public static Color color { get; set; } = Color.white;
