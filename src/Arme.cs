@@ -283,7 +283,7 @@ public class Arme : Dropped
         int MaxDeg = DegatMax + GlobalVars.Inventory.GetBonusAtt();
         // Float roll between the bonus-adjusted minimum and maximum; BonusAtt comes from the
         // inventory, not from this weapon alone.
-        return (MinDeg + Random.Range(0f, (float)(MaxDeg-MinDeg)));
+        return (MinDeg + Random.Range(0f, MaxDeg-MinDeg));
     }
 
     public override void Copy(Dropped Object)

@@ -117,7 +117,7 @@ public class Armor : Dropped {
             if (bonusList[4]) {
                 // Only the fixed part is capped at 19; the random part still grows with level, 0
                 // to level inclusive.
-                BonusExp = 1 + (int)Math.Min(level, 19) + UnityEngine.Random.Range(0,level + 1);
+                BonusExp = 1 + Math.Min(level, 19) + UnityEngine.Random.Range(0,level + 1);
                 Special += "Experience: +" + BonusExp + "\n";
                 NbLines++;
                 Price += 30 * BonusExp;

@@ -108,7 +108,7 @@ public class Boots : Dropped {
             if (bonusList[4]) {
                 // The fixed part stops growing at level 19, but the random 0..level part keeps
                 // growing.
-                BonusExp = 1 + (int)Math.Min(level, 19) + UnityEngine.Random.Range(0, level + 1);
+                BonusExp = 1 + Math.Min(level, 19) + UnityEngine.Random.Range(0, level + 1);
                 Special += "Experience: +" + BonusExp + "\n";
                 NbLines++;
                 Price += 30 * BonusExp;

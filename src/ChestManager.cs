@@ -24,7 +24,7 @@ public class ChestManager : Sprite
 	public Rect GetBounds ()
 	{
 		Bounds bnd = GetComponent<Renderer>().bounds;
-		Rect bounds = new Rect((Vector2)bnd.min, (Vector2)(bnd.max - bnd.min));
+		Rect bounds = new Rect(bnd.min, bnd.max - bnd.min);
 		return bounds;
 	}
 

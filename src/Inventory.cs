@@ -136,8 +136,8 @@ public class Inventory : MonoBehaviour {
 		if(!Opened)
 			return;
 
-		HealthTxt.text = Math.Round((double)GlobalVars.Sprite.GetLife()) + "/" + Math.Round((double)GlobalVars.Sprite.MaxLife);
-		ManaTxt.text = Math.Round((double)GlobalVars.Sprite.GetMana()) + "/" + Math.Round((double)GlobalVars.Sprite.MaxMana);
+		HealthTxt.text = Math.Round(GlobalVars.Sprite.GetLife()) + "/" + Math.Round(GlobalVars.Sprite.MaxLife);
+		ManaTxt.text = Math.Round(GlobalVars.Sprite.GetMana()) + "/" + Math.Round(GlobalVars.Sprite.MaxMana);
 
 		LevelTxt.text = "Level: " + GlobalVars.Sprite.GetLevel();
 		// Displayed attributes are the base value plus the equipment bonus. Green marks a value
@@ -232,7 +232,7 @@ public class Inventory : MonoBehaviour {
 		// This local Delay hides the field of the same name. It is the attack delay: weapon
 		// cadence minus gear speed minus one per 5 dexterity, floored at 1. Example: cadence 20,
 		// speed bonus 2 and 30 dexterity give 20 - 2 - 6 = 12, shown as 26 - 12 = 14.
-		int Delay = (GetCadence() - GetBonusSpeed() - (int)Math.Floor((double)(((GlobalVars.Sprite.GetDexterity() + GetBonusDex())/5))));
+		int Delay = (GetCadence() - GetBonusSpeed() - (GlobalVars.Sprite.GetDexterity() + GetBonusDex())/5);
 		Delay = Math.Max(1, Delay);
 		// A delay of 1 is the lowest possible value, so it is shown as "Max" instead of a number.
 		if(Delay == 1){
@@ -246,7 +246,7 @@ public class Inventory : MonoBehaviour {
 		// floored at 1 and shown as 16 - delay. Example: 25 intelligence gives 15 - 5 = 10, shown
 		// as 6.
 		if(GlobalVars.Classe == "Wizard"){
-			int Delay2 = (15 - (int)Math.Floor((double)(((GlobalVars.Sprite.GetIntelligence() + GetBonusInt())/5))));
+			int Delay2 = (15 - (GlobalVars.Sprite.GetIntelligence() + GetBonusInt())/5);
 			Delay2 = Math.Max(1, Delay2);
 
 			if(Delay2 == 1){
@@ -1012,7 +1012,7 @@ public class Inventory : MonoBehaviour {
 	private void setDescCapa(int num){
 		// Skill bonus from intelligence is one per 8 points, rounded down. Example: 20
 		// intelligence gives 2.
-		float CapaBonus = (int)Math.Floor((double)((float)GlobalVars.Sprite.GetIntelligence()/8f));
+		float CapaBonus = (int)Math.Floor(GlobalVars.Sprite.GetIntelligence()/8f);
 		float Cost = 0f;
 		float PowerInc = 0f;
 		string Desc = "N/A";

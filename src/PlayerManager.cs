@@ -920,7 +920,7 @@ public class PlayerManager : MonoBehaviour
 		// Détermine les dégats de l'attaque en fonction de la force
 		//
 
-		Str = (float)(Strength + GlobalVars.Inventory.GetBonusStr());
+		Str = Strength + GlobalVars.Inventory.GetBonusStr();
 		Moy = (Str/15f + Dmg);
 
 		return Moy;
@@ -1126,7 +1126,7 @@ public class PlayerManager : MonoBehaviour
 		// Détermine les dégats de l'attaque en fonction de la force
 		//
 
-		Str = (float)(Strength + GlobalVars.Inventory.GetBonusStr());
+		Str = Strength + GlobalVars.Inventory.GetBonusStr();
 		Moy = (Str/15f + Dmg);
 
 		return Moy;
@@ -1148,7 +1148,7 @@ public class PlayerManager : MonoBehaviour
 		// Détermine les dégats de l'attaque en fonction de la force
 		//
 
-		Str = (float)(Strength + GlobalVars.Inventory.GetBonusStr());
+		Str = Strength + GlobalVars.Inventory.GetBonusStr();
 		Moy = (Str/15f + Dmg);
 
 		return Moy;
@@ -1675,7 +1675,7 @@ public class PlayerManager : MonoBehaviour
 		// Example: attacker level 9 gives Zero = 120 * 3 = 360, and a defence of 180 gives 0.2 +
 		// 0.25 = 0.45 reduction. A lead of more than 9 levels fixes it at 0.9; a deficit of more
 		// than 10 fixes it at 0.
-		int Zero = 120 * ((int)Mathf.Floor((float)LvlHero/4f) + 1);
+		int Zero = 120 * ((int)Mathf.Floor(LvlHero/4f) + 1);
 		float PDegEsq = 0f;
 		if (Level - LvlHero > 9) {
 			PDegEsq = 0.9f;

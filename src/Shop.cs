@@ -493,7 +493,7 @@ public class Shop : MonoBehaviour {
 					Form = "PotionMana";
 				}
 
-				Dropped Potion = ((GameObject)Instantiate (Resources.Load (Folder) as GameObject)).GetComponent<Dropped> ();
+				Dropped Potion = Instantiate (Resources.Load (Folder) as GameObject).GetComponent<Dropped> ();
 				Potion.transform.SetParent (transform);
 				Potion.GetComponent<SpriteRenderer>().sortingLayerName = "Menus";
 				Potion.GetComponent<SpriteRenderer>().sortingOrder = 15;
@@ -504,7 +504,7 @@ public class Shop : MonoBehaviour {
 			}
 
 			// Two stat potions, one magic potion and one reset potion are always stocked.
-			Dropped Potions = ((GameObject)Instantiate (Resources.Load ("Game/PotionCarac") as GameObject)).GetComponent<Dropped> ();
+			Dropped Potions = Instantiate (Resources.Load ("Game/PotionCarac") as GameObject).GetComponent<Dropped> ();
 			Potions.transform.SetParent (transform);
 			Potions.GetComponent<SpriteRenderer>().sortingLayerName = "Menus";
 			Potions.GetComponent<SpriteRenderer>().sortingOrder = 15;
@@ -513,7 +513,7 @@ public class Shop : MonoBehaviour {
 			Potions.transform.localScale = new Vector3 (1, 1);
 			HealerLst.Add (Potions);
 
-			Potions = ((GameObject)Instantiate (Resources.Load ("Game/PotionCarac") as GameObject)).GetComponent<Dropped> ();
+			Potions = Instantiate (Resources.Load ("Game/PotionCarac") as GameObject).GetComponent<Dropped> ();
 			Potions.transform.SetParent (transform);
 			Potions.GetComponent<SpriteRenderer>().sortingLayerName = "Menus";
 			Potions.GetComponent<SpriteRenderer>().sortingOrder = 15;
@@ -522,7 +522,7 @@ public class Shop : MonoBehaviour {
 			Potions.transform.localScale = new Vector3 (1, 1);
 			HealerLst.Add (Potions);
 
-			Potions = ((GameObject)Instantiate (Resources.Load ("Game/PotionMagic") as GameObject)).GetComponent<Dropped> ();
+			Potions = Instantiate (Resources.Load ("Game/PotionMagic") as GameObject).GetComponent<Dropped> ();
 			Potions.transform.SetParent (transform);
 			Potions.GetComponent<SpriteRenderer>().sortingLayerName = "Menus";
 			Potions.GetComponent<SpriteRenderer>().sortingOrder = 15;
@@ -531,7 +531,7 @@ public class Shop : MonoBehaviour {
 			Potions.transform.localScale = new Vector3 (1, 1);
 			HealerLst.Add (Potions);
 
-			Potions = ((GameObject)Instantiate (Resources.Load ("Game/PotionReset") as GameObject)).GetComponent<Dropped> ();
+			Potions = Instantiate (Resources.Load ("Game/PotionReset") as GameObject).GetComponent<Dropped> ();
 			Potions.transform.SetParent (transform);
 			Potions.GetComponent<SpriteRenderer>().sortingLayerName = "Menus";
 			Potions.GetComponent<SpriteRenderer>().sortingOrder = 15;

@@ -105,7 +105,7 @@ public class StageManager : MonoBehaviour
 
         Object resource = Resources.Load("Sprites/" + GlobalVars.Classe);
         GameObject go = Instantiate(resource, new Vector3(0, 0, 0), Quaternion.identity) as GameObject;
-        GlobalVars.Sprite = (PlayerManager)go.GetComponent<PlayerManager>();
+        GlobalVars.Sprite = go.GetComponent<PlayerManager>();
         GlobalVars.Sprite.Classe = GlobalVars.Classe;
     }
 
@@ -566,8 +566,8 @@ public class StageManager : MonoBehaviour
         int Num = UnityEngine.Random.Range(0, Variance) + 1;
         Num = Type * Variance + Num;
 
-        float XPos = PosI * 0.64f + 0.64f * PosJ + (float)Dx;
-        float YPos = PosI * 0.48f - 0.48f * PosJ + (float)Dy;
+        float XPos = PosI * 0.64f + 0.64f * PosJ + Dx;
+        float YPos = PosI * 0.48f - 0.48f * PosJ + Dy;
 
         UnityEngine.Sprite ToAdd = null;
 
