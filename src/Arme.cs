@@ -27,7 +27,7 @@ public class Arme : Dropped
     /// </summary>
     public override void Init(int level, int rare, int aspect, string type)
     {
-        int anbonus = 0; // nombre de bonus
+        int nbBonus = 0; // nombre de bonus
         int i = 0;
 
         Rare = rare;
@@ -36,19 +36,19 @@ public class Arme : Dropped
 
         if (Rare == 3)
         {
-            anbonus = 5;
+            nbBonus = 5;
             Titre = "Hero's "+ Type;
         }
         else if(Rare == 2)
         {
             // Integer division: level 25 gives 4 + 2 = 6 bonuses, and the cap of 4 is reached from
             // level 40.
-            anbonus = 4 + Mathf.Min(Mathf.FloorToInt(level / 10), 4);
+            nbBonus = 4 + Mathf.Min(Mathf.FloorToInt(level / 10), 4);
             Titre = "Exceptional "+ Type;
         }
         else if (Rare == 1)
         {
-            anbonus = 2 + Mathf.Min(Mathf.FloorToInt(level / 10), 4);
+            nbBonus = 2 + Mathf.Min(Mathf.FloorToInt(level / 10), 4);
             Titre = "Magical "+ Type;
         }
         else
@@ -60,7 +60,7 @@ public class Arme : Dropped
         // Rising thresholds out of 100 that CreateBonusList uses to decide which of the eleven
         // bonuses are present; exist indexes follow the blocks below.
         int[] max = new int[11] { 15, 30, 40, 50, 70, 80, 87, 94, 96, 98, 100 };
-        GlobalVars.CreateBonusList(anbonus, max, ref exist);
+        GlobalVars.CreateBonusList(nbBonus, max, ref exist);
 
         if (Rare == 3)
         {
@@ -288,31 +288,31 @@ public class Arme : Dropped
 
     public override void Copy(Dropped Object)
     {
-        Arme Object2 = Object.GetComponent<Arme>();
+        Arme Loot = Object.GetComponent<Arme>();
 
-        Type = Object2.GetTypeStr();
-        Titre = Object2.GetTitre();
-        Special = Object2.GetSpecial();
-        Main = Object2.GetMain();
-        Price = Object2.GetPrice();
-        Rare = Object2.GetRare();
-        Aspect = Object2.GetAspect();
-        DegatMax = Object2.GetDegatMax();
-        DegatMin = Object2.GetDegatMin();
-        Cadence = Object2.GetCadence();
-        BonusMagic = Object2.GetBonusMagic();
-        MagicType = Object2.GetMagicType();
-        BonusSpeed = Object2.GetBonusSpeed();
-        BonusStr = Object2.GetBonusStr();
-        BonusInt = Object2.GetBonusInt();
-        BonusDex = Object2.GetBonusDex();
-        BonusVit = Object2.GetBonusVit();
-        BonusExp = Object2.GetBonusExp();
-        BonusAtt = Object2.GetBonusAtt();
-        VolMana = Object2.GetVolMana();
-        VolLife = Object2.GetVolLife();
+        Type = Loot.GetTypeStr();
+        Titre = Loot.GetTitre();
+        Special = Loot.GetSpecial();
+        Main = Loot.GetMain();
+        Price = Loot.GetPrice();
+        Rare = Loot.GetRare();
+        Aspect = Loot.GetAspect();
+        DegatMax = Loot.GetDegatMax();
+        DegatMin = Loot.GetDegatMin();
+        Cadence = Loot.GetCadence();
+        BonusMagic = Loot.GetBonusMagic();
+        MagicType = Loot.GetMagicType();
+        BonusSpeed = Loot.GetBonusSpeed();
+        BonusStr = Loot.GetBonusStr();
+        BonusInt = Loot.GetBonusInt();
+        BonusDex = Loot.GetBonusDex();
+        BonusVit = Loot.GetBonusVit();
+        BonusExp = Loot.GetBonusExp();
+        BonusAtt = Loot.GetBonusAtt();
+        VolMana = Loot.GetVolMana();
+        VolLife = Loot.GetVolLife();
         // The array is shared with the source weapon, so changing one changes both.
-        BonusSkill = Object2.GetBonusSkill();
+        BonusSkill = Loot.GetBonusSkill();
     }
 
     public override void Save(ref ItemsDatas data)

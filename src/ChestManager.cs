@@ -96,16 +96,16 @@ public class ChestManager : Sprite
 			projectile.transform.SetParent (Board);
 			if (!GlobalVars.Sprite.IsDead ())
 			{
-				// Freezes only when the ring is within 0.7 of the world origin. The distance is
-				// not measured to the player.
+				// Freezes only when the ring is within 0.7 of the world origin, where the hero
+				// stands.
 				if (projectile.transform.position.magnitude < 0.7)
 				{
-					// The freeze delay lies between 10*stage and 10*stage+3. At stage 2 that is 20
+					// The damage lies between 10*stage and 10*stage+3. At stage 2 that is 20
 					// to 23.
 					float min = 10 * GlobalVars.CurrentStage;
 					float max = 3 + 10 * GlobalVars.CurrentStage;
-					float delay = UnityEngine.Random.Range (min, max);
-					GlobalVars.Sprite.Freeze (delay, GlobalVars.CurrentStage);
+					float damage = UnityEngine.Random.Range (min, max);
+					GlobalVars.Sprite.Freeze (damage, GlobalVars.CurrentStage);
 				}
 			}
 		}
@@ -158,74 +158,74 @@ public class ChestManager : Sprite
 		string Slot = string.Empty;
 		int grade = UnityEngine.Random.Range (1, (GlobalVars.CurrentStage / 4) + 1);
 		Transform Board = GlobalVars.Stage.GetBoardHolder ();
-		int typeArmor = 0;
-		int typewarr;
+		int rare = 0;
+		int equipNb;
 
 		// Only warriors can roll 5 (shield) or 6 (axe).
 		if (GlobalVars.Sprite.Classe == "Warrior")
-			typewarr = UnityEngine.Random.Range (0, 7);
+			equipNb = UnityEngine.Random.Range (0, 7);
 		else
-			typewarr = UnityEngine.Random.Range (0, 5);
+			equipNb = UnityEngine.Random.Range (0, 5);
 
 		if (Size == "Small")
 		{
 			// Small chests: 10% tier 2 and 30% tier 1. Otherwise tier 0, except necklaces, which
 			// are forced to at least tier 1.
-			typeArmor = UnityEngine.Random.Range (0, 10);
-			if (typeArmor == 0)
-				typeArmor = 2;
-			else if (typeArmor < 4)
-				typeArmor = 1;
-			else if (typewarr == 3)
-				typeArmor = 1;
+			rare = UnityEngine.Random.Range (0, 10);
+			if (rare == 0)
+				rare = 2;
+			else if (rare < 4)
+				rare = 1;
+			else if (equipNb == 3)
+				rare = 1;
 			else
-				typeArmor = 0;
+				rare = 0;
 		}
 		else
 		{
-			typeArmor = UnityEngine.Random.Range (0, 10);
-			if (typeArmor < 4)
-				typeArmor = 2;
+			rare = UnityEngine.Random.Range (0, 10);
+			if (rare < 4)
+				rare = 2;
 			else
-				typeArmor = 1;
+				rare = 1;
 		}
-		// The roll 1..20 maps to rarity 1..5 with odds 6, 6, 3, 3 and 2 out of 20.
-		int typeRarete = UnityEngine.Random.Range (0, 20) + 1;
-		if (typeRarete <= 6)
-			typeRarete = 1;
-		else if (typeRarete <= 12)
-			typeRarete = 2;
-		else if (typeRarete <= 15)
-			typeRarete = 3;
-		else if (typeRarete <= 18)
-			typeRarete = 4;
-		else if (typeRarete <= 20)
-			typeRarete = 5;
+		// The roll 1..20 maps to aspect 1..5 with odds 6, 6, 3, 3 and 2 out of 20.
+		int aspect = UnityEngine.Random.Range (0, 20) + 1;
+		if (aspect <= 6)
+			aspect = 1;
+		else if (aspect <= 12)
+			aspect = 2;
+		else if (aspect <= 15)
+			aspect = 3;
+		else if (aspect <= 18)
+			aspect = 4;
+		else if (aspect <= 20)
+			aspect = 5;
 
-		// Sprite index within the folder. Tier 1 with rarity 3 gives sprite 8. The folder needs at
-		// least 5*tier+rarity+1 sprites.
-		int nb = ((5 * typeArmor) + typeRarete);
-		if (typewarr == 0)
+		// Sprite index within the folder. Tier 1 with aspect 3 gives sprite 8. The folder needs at
+		// least 5*tier+aspect+1 sprites.
+		int nb = ((5 * rare) + aspect);
+		if (equipNb == 0)
 		{
 			Path = "Equipements/Armors";
 			Slot = "Armor";
 		}
-		else if (typewarr == 1)
+		else if (equipNb == 1)
 		{
 			Path = "Equipements/Boots";
 			Slot = "Boots";
 		}
-		else if (typewarr == 2)
+		else if (equipNb == 2)
 		{
 			Path = "Equipements/Helmets";
 			Slot = "Helmet";
 		}
-		else if (typewarr == 3)
+		else if (equipNb == 3)
 		{
 			Path = "Equipements/Necklaces";
 			Slot = "Necklace";
 		}
-		else if (typewarr == 4)
+		else if (equipNb == 4)
 		{
 			if (GlobalVars.Sprite.Classe == "Warrior")
 			{
@@ -243,30 +243,30 @@ public class ChestManager : Sprite
 				Slot = "Staff";
 			}
 		}
-		else if (typewarr == 5)
+		else if (equipNb == 5)
 		{
 			Path = "Equipements/Shields";
 			Slot = "Shield";
 		}
-		else if (typewarr == 6)
+		else if (equipNb == 6)
 		{
 			Path = "Equipements/Axes";
 			Slot = "Axe";
 			// Added after nb is computed, so only the Init value shifts and not the sprite.
-			typeRarete += 6;
+			aspect += 6;
 
 		}
 		try
 		{
 			// Any failure while loading or building the item is logged with its path, and nothing
 			// drops.
-			UnityEngine.Object[] Wings = Resources.LoadAll (Path);
-			UnityEngine.Sprite DropSprite = Wings [nb] as UnityEngine.Sprite;
+			UnityEngine.Object[] sprites = Resources.LoadAll (Path);
+			UnityEngine.Sprite DropSprite = sprites [nb] as UnityEngine.Sprite;
 			GameObject newWear = new GameObject ();
-			SpriteRenderer newFilm = newWear.AddComponent<SpriteRenderer> ();
-			newFilm.sprite = DropSprite;
-			newFilm.sortingLayerName = "Floors";
-			newFilm.sortingOrder = 10;
+			SpriteRenderer spriteRenderer = newWear.AddComponent<SpriteRenderer> ();
+			spriteRenderer.sprite = DropSprite;
+			spriteRenderer.sortingLayerName = "Floors";
+			spriteRenderer.sortingOrder = 10;
 			if (Slot == "Armor")
 				dropped = newWear.AddComponent<Armor> ();
 			else if (Slot == "Boots")
@@ -282,7 +282,7 @@ public class ChestManager : Sprite
 
 			dropped.transform.position = spawn;
 			dropped.transform.SetParent (Board);
-			dropped.GetComponent<Dropped> ().Init (grade, typeArmor, typeRarete, Slot);
+			dropped.GetComponent<Dropped> ().Init (grade, rare, aspect, Slot);
 			GlobalVars.Stage.AddDroppedObj (dropped);
 		}
 		catch (Exception)
@@ -304,18 +304,18 @@ public class ChestManager : Sprite
 
 	public ChestDatas Save ()
 	{
-		ChestDatas monster = new ChestDatas ();
+		ChestDatas data = new ChestDatas ();
 		
 		// Positions are local to the board holder, so Load must parent the chest to the board
 		// before applying them.
-		monster.Path = gameObject.name;
-		monster.PosX = transform.localPosition.x;
-		monster.PosY = transform.localPosition.y;
-		monster.Dir = Dir;
-		monster.IsOpen = Open;
-		monster.Size = Size;
+		data.Path = gameObject.name;
+		data.PosX = transform.localPosition.x;
+		data.PosY = transform.localPosition.y;
+		data.Dir = Dir;
+		data.IsOpen = Open;
+		data.Size = Size;
 
-		return (monster);
+		return (data);
 	}
 	public void Load (ChestDatas Chest)
 	{

@@ -31,14 +31,14 @@ public class Dropped : Sprite {
     /// empty result.
     /// </summary>
     protected List<int> Shuffle(List<int> List) {
-        int maxi = List.Count;
+        int index = List.Count;
         List<int> copy = new List<int>(List);
         List<int> buffer = new List<int>();
         while (copy.Count > 0) {
             // Random.Range with ints excludes copy.Count, so the index is always valid.
-            maxi = UnityEngine.Random.Range(0, copy.Count);
-            buffer.Add(copy[maxi]);
-            copy.RemoveAt(maxi);
+            index = UnityEngine.Random.Range(0, copy.Count);
+            buffer.Add(copy[index]);
+            copy.RemoveAt(index);
         }
         return buffer;
     }

@@ -50,8 +50,8 @@ public class EnemyManager : Sprite {
 		Anim = this.GetComponent <Animator>();
 
 		// Ajoute l'ombre des sprites
-		Object Obj2 = Resources.Load("Game/Shadow");
-		Shadow = Instantiate(Obj2,Vector3.zero,Quaternion.identity) as GameObject;
+		Object Obj = Resources.Load("Game/Shadow");
+		Shadow = Instantiate(Obj,Vector3.zero,Quaternion.identity) as GameObject;
 		Shadow.transform.SetParent(this.transform,false);
 
 		Renderer.material.color =  new Color(1,1,1,1);
@@ -261,7 +261,7 @@ public class EnemyManager : Sprite {
 
 	private void Move() {
 		Vector3 dest = Vector3.zero;
-		bool badpath = true;
+		bool moved = true;
 
 		// Take next tile around
 		if(!MoveToDest(dest)) {
@@ -272,10 +272,10 @@ public class EnemyManager : Sprite {
 			Vector3 dest2 = this.transform.position + Projection(-this.transform.position,new Vector3(0.64f,-0.48f),new Vector3(0.64f,0.48f));
 			Vector3 dest3 = this.transform.position + Projection(-this.transform.position,new Vector3(0.64f,0.48f),new Vector3(0.64f,-0.48f));
 
-			badpath = MoveToDest(dest2);
-			badpath = badpath || MoveToDest(dest3);
+			moved = MoveToDest(dest2);
+			moved = moved || MoveToDest(dest3);
 
-			if(!badpath) {
+			if(!moved) {
 				dest = this.transform.position;
 			}
 		}
@@ -284,7 +284,7 @@ public class EnemyManager : Sprite {
 
 	private bool MoveToDest(Vector3 Dest) {
 		float distx, disty,diststatic;
-		bool badpath = true;
+		bool moved = true;
 		Vector3 MoveOffset;
 
 		Vector3 Dist = Dest-this.transform.position;
@@ -310,12 +310,12 @@ public class EnemyManager : Sprite {
 			if(GlobalVars.Stage.GetMapValue(tiley, tilex) != 0) {
 				this.transform.localPosition = position;
 			} else {
-				badpath = false;
+				moved = false;
 			}
 		} else {
-			badpath = false;
+			moved = false;
 		}
-		return badpath;
+		return moved;
 	}
 
 	/// <summary>
@@ -369,7 +369,7 @@ public class EnemyManager : Sprite {
 		Timer = 1;
 		Attack = false;
 		Hit = false;
-		if(this.name == "SkeletKing" || this.name == "Skelet" || this.name == "FireSkelet" || this.name == "Diable" || this.name == "SkeletKing" || this.name == "SkeletWarrior") {
+		if(this.name == "SkeletKing" || this.name == "Skelet" || this.name == "FireSkelet" || this.name == "Diable" || this.name == "SkeletWarrior") {
 			GlobalVars.Stage.Sword[UnityEngine.Random.Range (0, 3)].Play();
 		} else {
 			GlobalVars.Stage.Punch[UnityEngine.Random.Range (0, 3)].Play();
@@ -444,12 +444,12 @@ public class EnemyManager : Sprite {
 
 			if(!GlobalVars.Sprite.IsDead()) {
 				if(Go.transform.position.magnitude < 0.7) {
-					// The ring freezes the hero only within 0.7 of the origin. It lasts between
-					// 10*stage and 10*stage+3 seconds.
-					float MinTime = 10f*GlobalVars.CurrentStage;
-					float MaxTime = 3f+10f*GlobalVars.CurrentStage;
-					float sec = UnityEngine.Random.Range(MinTime,MaxTime);
-					GlobalVars.Sprite.Freeze(sec, GlobalVars.CurrentStage);
+					// The ring hits and freezes the hero only within 0.7 of the origin. Its damage
+					// lies between 10*stage and 10*stage+3.
+					float MinDmg = 10f*GlobalVars.CurrentStage;
+					float MaxDmg = 3f+10f*GlobalVars.CurrentStage;
+					float degats = UnityEngine.Random.Range(MinDmg,MaxDmg);
+					GlobalVars.Sprite.Freeze(degats, GlobalVars.CurrentStage);
 				}
 			}
 

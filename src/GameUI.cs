@@ -202,8 +202,8 @@ public class GameUI : MonoBehaviour {
 		// Hidden first so the description disappears whenever no enemy is hovered or targeted this
 		// frame.
 		EnemyDesc.gameObject.SetActive(false);
-		List<EnemyManager> list1 = GlobalVars.Stage.GetEnemyList();
-		foreach(EnemyManager enemy in list1) {
+		List<EnemyManager> enemies = GlobalVars.Stage.GetEnemyList();
+		foreach(EnemyManager enemy in enemies) {
 			if(enemy.IsDead()) continue;
 			// The first living enemy under the pointer wins; later overlapping enemies are
 			// ignored.

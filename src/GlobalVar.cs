@@ -86,34 +86,34 @@ public static class GlobalVars
 
 		if (File.Exists (destination))
 		{
-			GlobalDatas GlobalVar = null;
+			GlobalDatas datas = null;
 			try
 			{
-				GlobalVar = JsonUtility.FromJson<GlobalDatas> (File.ReadAllText (destination));
+				datas = JsonUtility.FromJson<GlobalDatas> (File.ReadAllText (destination));
 			}
 			catch (ArgumentException)
 			{
 			}
-			if (GlobalVar == null)
+			if (datas == null)
 				return;
 
-			Achiev1  = GlobalVar.Achiev1;
-			Achiev2  = GlobalVar.Achiev2;
-			Achiev3  = GlobalVar.Achiev3;
-			Achiev4  = GlobalVar.Achiev4;
-			Achiev5  = GlobalVar.Achiev5;
-			Achiev6  = GlobalVar.Achiev6;
-			Achiev7  = GlobalVar.Achiev7;
-			Achiev8  = GlobalVar.Achiev8;
+			Achiev1  = datas.Achiev1;
+			Achiev2  = datas.Achiev2;
+			Achiev3  = datas.Achiev3;
+			Achiev4  = datas.Achiev4;
+			Achiev5  = datas.Achiev5;
+			Achiev6  = datas.Achiev6;
+			Achiev7  = datas.Achiev7;
+			Achiev8  = datas.Achiev8;
 
-			TotalKilled  = GlobalVar.TotalKilled;
-			TotalBoss  = GlobalVar.TotalBoss;
-			TotalDead  = GlobalVar.TotalDead;
-			TotalObjects  = GlobalVar.TotalObjects;
-			TotalChests  = GlobalVar.TotalChests;
-			TotalGold  = GlobalVar.TotalGold;
-			ExpMax  = GlobalVar.ExpMax;
-			SpriteLvlMax  = GlobalVar.SpriteLvlMax;
+			TotalKilled  = datas.TotalKilled;
+			TotalBoss  = datas.TotalBoss;
+			TotalDead  = datas.TotalDead;
+			TotalObjects  = datas.TotalObjects;
+			TotalChests  = datas.TotalChests;
+			TotalGold  = datas.TotalGold;
+			ExpMax  = datas.ExpMax;
+			SpriteLvlMax  = datas.SpriteLvlMax;
 		}
 	}
 	/// <summary>
@@ -122,27 +122,27 @@ public static class GlobalVars
 	/// </summary>
 	public static void SaveGlobalData ()
 	{
-		GlobalDatas GlobalVar = new GlobalDatas ();
+		GlobalDatas datas = new GlobalDatas ();
 
-		GlobalVar.Achiev1 = Achiev1;
-		GlobalVar.Achiev2 = Achiev2;
-		GlobalVar.Achiev3 = Achiev3;
-		GlobalVar.Achiev4 = Achiev4;
-		GlobalVar.Achiev5 = Achiev5;
-		GlobalVar.Achiev6 = Achiev6;
-		GlobalVar.Achiev7 = Achiev7;
-		GlobalVar.Achiev8 = Achiev8;
+		datas.Achiev1 = Achiev1;
+		datas.Achiev2 = Achiev2;
+		datas.Achiev3 = Achiev3;
+		datas.Achiev4 = Achiev4;
+		datas.Achiev5 = Achiev5;
+		datas.Achiev6 = Achiev6;
+		datas.Achiev7 = Achiev7;
+		datas.Achiev8 = Achiev8;
 
-		GlobalVar.TotalKilled = TotalKilled;
-		GlobalVar.TotalBoss = TotalBoss;
-		GlobalVar.TotalDead = TotalDead;
-		GlobalVar.TotalObjects = TotalObjects;
-		GlobalVar.TotalChests = TotalChests;
-		GlobalVar.TotalGold = TotalGold;
-		GlobalVar.ExpMax = ExpMax;
-		GlobalVar.SpriteLvlMax = SpriteLvlMax;
+		datas.TotalKilled = TotalKilled;
+		datas.TotalBoss = TotalBoss;
+		datas.TotalDead = TotalDead;
+		datas.TotalObjects = TotalObjects;
+		datas.TotalChests = TotalChests;
+		datas.TotalGold = TotalGold;
+		datas.ExpMax = ExpMax;
+		datas.SpriteLvlMax = SpriteLvlMax;
 
-		File.WriteAllText (Application.persistentDataPath + "/Stats.dat", JsonUtility.ToJson (GlobalVar));
+		File.WriteAllText (Application.persistentDataPath + "/Stats.dat", JsonUtility.ToJson (datas));
 	}
 }
 

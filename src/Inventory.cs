@@ -1738,175 +1738,175 @@ public class Inventory : MonoBehaviour {
 	}
 
 	public int GetBonusFire(){
-		int Delay = 0;
+		int Bonus = 0;
 		if(Head != null){
-			Delay += Head.GetBonusFire();
+			Bonus += Head.GetBonusFire();
 		}
 		if(Neck != null){
-			Delay += Neck.GetBonusFire();
+			Bonus += Neck.GetBonusFire();
 		}
 		if(Chest != null){
-			Delay += Chest.GetBonusFire();
+			Bonus += Chest.GetBonusFire();
 		}
 		if(Left != null){
-			Delay += Left.GetBonusFire();
+			Bonus += Left.GetBonusFire();
 		}
 		if(Foots != null){
-			Delay += Foots.GetBonusFire();
+			Bonus += Foots.GetBonusFire();
 		}
-		return Delay;
+		return Bonus;
 	}
 
 	public int GetBonusIce(){
-		int Delay = 0;
+		int Bonus = 0;
 		if(Head != null){
-			Delay += Head.GetBonusIce();
+			Bonus += Head.GetBonusIce();
 		}
 		if(Neck != null){
-			Delay += Neck.GetBonusIce();
+			Bonus += Neck.GetBonusIce();
 		}
 		if(Chest != null){
-			Delay += Chest.GetBonusIce();
+			Bonus += Chest.GetBonusIce();
 		}
 		if(Left != null){
-			Delay += Left.GetBonusIce();
+			Bonus += Left.GetBonusIce();
 		}
 		if(Foots != null){
-			Delay += Foots.GetBonusIce();
+			Bonus += Foots.GetBonusIce();
 		}
-		return Delay;
+		return Bonus;
 	}
 
 	public int GetBonusPoison(){
-		int Delay = 0;
+		int Bonus = 0;
 		if(Head != null){
-			Delay += Head.GetBonusPoison();
+			Bonus += Head.GetBonusPoison();
 		}
 		if(Neck != null){
-			Delay += Neck.GetBonusPoison();
+			Bonus += Neck.GetBonusPoison();
 		}
 		if(Chest != null){
-			Delay += Chest.GetBonusPoison();
+			Bonus += Chest.GetBonusPoison();
 		}
 		if(Left != null){
-			Delay += Left.GetBonusPoison();
+			Bonus += Left.GetBonusPoison();
 		}
 		if(Foots != null){
-			Delay += Foots.GetBonusPoison();
+			Bonus += Foots.GetBonusPoison();
 		}
-		return Delay;
+		return Bonus;
 	}
 
 	public int GetBonusLightning(){
-		int Delay = 0;
+		int Bonus = 0;
 		if(Head != null){
-			Delay += Head.GetBonusLightning();
+			Bonus += Head.GetBonusLightning();
 		}
 		if(Neck != null){
-			Delay += Neck.GetBonusLightning();
+			Bonus += Neck.GetBonusLightning();
 		}
 		if(Chest != null){
-			Delay += Chest.GetBonusLightning();
+			Bonus += Chest.GetBonusLightning();
 		}
 		if(Left != null){
-			Delay += Left.GetBonusLightning();
+			Bonus += Left.GetBonusLightning();
 		}
 		if(Foots != null){
-			Delay += Foots.GetBonusLightning();
+			Bonus += Foots.GetBonusLightning();
 		}
-		return Delay;
+		return Bonus;
 	}
 
 	public int GetBonusSpeed(){
-		int Delay = 0;
+		int Bonus = 0;
 		if(Neck != null){
-			Delay += Neck.GetBonusSpeed();
+			Bonus += Neck.GetBonusSpeed();
 		}
 		if(Right != null){
-			Delay += Right.GetBonusSpeed();
+			Bonus += Right.GetBonusSpeed();
 		}
-		return Delay;
+		return Bonus;
 	}
 
 	public int GetBonusEsq(){
-		int Delay = 0;
+		int Bonus = 0;
 		if(Head != null){
-			Delay += Head.GetBonusEsq();
+			Bonus += Head.GetBonusEsq();
 		}
 		if(Neck != null){
-			Delay += Neck.GetBonusEsq();
+			Bonus += Neck.GetBonusEsq();
 		}
 		if(Chest != null){
-			Delay += Chest.GetBonusEsq();
+			Bonus += Chest.GetBonusEsq();
 		}
 		if(Left != null){
-			Delay += Left.GetBonusEsq();
+			Bonus += Left.GetBonusEsq();
 		}
 		if(Foots != null){
-			Delay += Foots.GetBonusEsq();
+			Bonus += Foots.GetBonusEsq();
 		}
-		return Delay;
+		return Bonus;
 	}
 
 	public int GetBonusExp(){
-		int Delay = 0;
+		int Bonus = 0;
 		if(Head != null){
-			Delay += Head.GetBonusExp();
+			Bonus += Head.GetBonusExp();
 		}
 		if(Neck != null){
-			Delay += Neck.GetBonusExp();
+			Bonus += Neck.GetBonusExp();
 		}
 		if(Chest != null){
-			Delay += Chest.GetBonusExp();
+			Bonus += Chest.GetBonusExp();
 		}
 		if(Right != null){
-			Delay += Right.GetBonusExp();
+			Bonus += Right.GetBonusExp();
 		}
 		if(Left != null){
-			Delay += Left.GetBonusExp();
+			Bonus += Left.GetBonusExp();
 		}
 		if(Foots != null){
-			Delay += Foots.GetBonusExp();
+			Bonus += Foots.GetBonusExp();
 		}
-		return Delay;
+		return Bonus;
 	}
 
 	public int GetBonusMagic(){
-		int Delay = 0;
+		int Bonus = 0;
 		if(Right != null){
-			Delay += Right.GetBonusMagic();
+			Bonus += Right.GetBonusMagic();
 		}
-		return Delay;
+		return Bonus;
 	}
 
 	public int GetMagicType(){
-		int Delay = 0;
+		int MagicType = 0;
 		if(Right != null){
-			Delay = Right.GetMagicType();
+			MagicType = Right.GetMagicType();
 		}
-		return Delay;
+		return MagicType;
 	}
 
 	public int GetVolLife(){
-		int Delay = 0;
+		int Bonus = 0;
 		if(Neck != null){
-			Delay += Neck.GetVolLife();
+			Bonus += Neck.GetVolLife();
 		}
 		if(Right != null){
-			Delay += Right.GetVolLife();
+			Bonus += Right.GetVolLife();
 		}
-		return Delay;
+		return Bonus;
 	}
 
 	public int GetVolMana(){
-		int Delay = 0;
+		int Bonus = 0;
 		if(Neck != null){
-			Delay += Neck.GetVolMana();
+			Bonus += Neck.GetVolMana();
 		}
 		if(Right != null){
-			Delay += Right.GetVolMana();
+			Bonus += Right.GetVolMana();
 		}
-		return Delay;
+		return Bonus;
 	}
 
 	public int GetDegatMax(){
@@ -2284,7 +2284,7 @@ public class Inventory : MonoBehaviour {
 	/// </summary>
 	public void Load(){
 		InventoryMenu = GameObject.Find(name + "/Inventory");
-		string Path = string.Empty;
+		string ItemType = string.Empty;
 		string Dir = string.Empty;
 		int rare;
 		int aspect;
@@ -2409,23 +2409,23 @@ public class Inventory : MonoBehaviour {
 			}
 
 			if(data.Right != null){
-				Path = data.Right.Type;
+				ItemType = data.Right.Type;
 				rare = data.Right.Rare;
 				aspect = data.Right.Aspect;
 				num = 5*rare + (aspect > 6 ? aspect - 6 : aspect);
 				if(rare == 3)
 					num = 16;
 
-				if(Path == "Axe"){
+				if(ItemType == "Axe"){
 					Dir = "Equipements/Axes";
 				}
-				else if(Path == "Bow"){
+				else if(ItemType == "Bow"){
 					Dir = "Equipements/Bows";
 				}
-				else if(Path == "Staff"){
+				else if(ItemType == "Staff"){
 					Dir = "Equipements/Staffs";
 				}
-				else if(Path == "Sword"){
+				else if(ItemType == "Sword"){
 					Dir = "Equipements/Swords";
 				}
 
@@ -2452,38 +2452,38 @@ public class Inventory : MonoBehaviour {
 					continue;
 				}
 
-				Path = Data.Type;
+				ItemType = Data.Type;
 				rare = Data.Rare;
 				aspect = Data.Aspect;
 				num = 5*rare + (aspect > 6 ? aspect - 6 : aspect);
 				if(rare == 3)
 					num = 16;
 
-				if(Path == "Armor"){
+				if(ItemType == "Armor"){
 					Dir = "Equipements/Armors";
 				}
-				else if(Path == "Axe"){
+				else if(ItemType == "Axe"){
 					Dir = "Equipements/Axes";
 				}
-				else if(Path == "Boots"){
+				else if(ItemType == "Boots"){
 					Dir = "Equipements/Boots";
 				}
-				else if(Path == "Bow"){
+				else if(ItemType == "Bow"){
 					Dir = "Equipements/Bows";
 				}
-				else if(Path == "Helmet"){
+				else if(ItemType == "Helmet"){
 					Dir = "Equipements/Helmets";
 				}
-				else if(Path == "Necklace"){
+				else if(ItemType == "Necklace"){
 					Dir = "Equipements/Necklaces";
 				}
-				else if(Path == "Shield"){
+				else if(ItemType == "Shield"){
 					Dir = "Equipements/Shields";
 				}
-				else if(Path == "Staff"){
+				else if(ItemType == "Staff"){
 					Dir = "Equipements/Staffs";
 				}
-				else if(Path == "Sword"){
+				else if(ItemType == "Sword"){
 					Dir = "Equipements/Swords";
 				}
 
@@ -2494,19 +2494,19 @@ public class Inventory : MonoBehaviour {
 				SpriteRenderer Render = GameObj.AddComponent<SpriteRenderer>();
 				Render.sprite = Sprite;
 
-				if(Path == "Armor"){
+				if(ItemType == "Armor"){
 					drop = GameObj.AddComponent<Armor>();
 				}
-				else if(Path == "Boots"){
+				else if(ItemType == "Boots"){
 					drop = GameObj.AddComponent<Boots>();
 				}
-				else if(Path == "Helmet"){
+				else if(ItemType == "Helmet"){
 					drop = GameObj.AddComponent<Helmet>();
 				}
-				else if(Path == "Necklace"){
+				else if(ItemType == "Necklace"){
 					drop = GameObj.AddComponent<Necklace>();
 				}
-				else if(Path == "Shield"){
+				else if(ItemType == "Shield"){
 					drop = GameObj.AddComponent<Shield>();
 				}
 				else{

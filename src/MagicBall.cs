@@ -42,16 +42,16 @@ public class MagicBall : MonoBehaviour
 
         // Détermine les dégâts selon le type de sort.
         Degats = GlobalVars.Sprite.CalculDegats();
-        float mini;
+        float bonus;
         if (Type == "FireBall")
         {
-            mini = 2 + Spells[0] + IntBonus;
-            Degats += mini;
+            bonus = 2 + Spells[0] + IntBonus;
+            Degats += bonus;
         }
         else if (Type == "IceBall")
         {
-            mini = 1.5f * Spells[1] + IntBonus;
-            Degats += mini;
+            bonus = 1.5f * Spells[1] + IntBonus;
+            Degats += bonus;
         }
         else if (Type == "ManaBall")
         {
@@ -61,13 +61,13 @@ public class MagicBall : MonoBehaviour
         }
         else if (Type == "FireWave")
         {
-            mini = 2 + Spells[3] + IntBonus;
-            Degats += mini;
+            bonus = 2 + Spells[3] + IntBonus;
+            Degats += bonus;
         }
         if (GlobalVars.Sprite.GetAuraType() == 1)
         {
-            mini = 20f + 5f * Spells[2];
-            Degats *= (1 + mini/100);
+            bonus = 20f + 5f * Spells[2];
+            Degats *= (1 + bonus/100);
         }
 
         // Calcule du chemin du sort.

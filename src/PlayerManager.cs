@@ -1399,7 +1399,7 @@ public class PlayerManager : MonoBehaviour
 		float Cost = 0f;
 		float Magic = 0f;
 		float LifeVol = 0f;
-		float Critic = 0f;
+		float Degats = 0f;
 		int chance = 100;
 		int critic = 0;
 		string head = string.Empty;
@@ -1473,7 +1473,7 @@ public class PlayerManager : MonoBehaviour
 		// Degats physiques et magiques
 		//
 
-		Critic = CalculDegats() + Magic;
+		Degats = CalculDegats() + Magic;
 
 		//
 		// Bonus dommage Spécial
@@ -1482,9 +1482,9 @@ public class PlayerManager : MonoBehaviour
 		if (special == 3) {
 			// The area hit (special 3) deals 50% of the base, or 40% from spell-2 level 2.
 			if (Spells[2] < 2) {
-				Critic *= 0.5f;
+				Degats *= 0.5f;
 			} else {
-				Critic *= 0.4f;
+				Degats *= 0.4f;
 			}
 		}
 
@@ -1492,23 +1492,23 @@ public class PlayerManager : MonoBehaviour
 		// Total Bonus
 		//
 
-		Critic = Critic * (critic + chance) / 100f;
+		Degats = Degats * (critic + chance) / 100f;
 		
 		// Life and mana steal apply only when the enemy reports the hit landed, as a percentage of
 		// the damage dealt. Example: 10% of 13 restores 1.3.
-		if (cible.Touched(Critic, head, false)) {
+		if (cible.Touched(Degats, head, false)) {
 			LifeVol = GlobalVars.Inventory.GetVolLife();
 			if (AuraType == 5) {
 				LifeVol = LifeVol + 8f + 2f * Spells[7];
 			}
-			float Temp = LifeVol * Critic / 100f;
+			float Temp = LifeVol * Degats / 100f;
 			Life = System.Math.Min(Life + Temp, MaxLife);
 
 			LifeVol = GlobalVars.Inventory.GetVolMana();
 			if (AuraType == 2) {
 				LifeVol = LifeVol + 8f + 2f * Spells[6];
 			}
-			Temp = LifeVol * Critic / 100f;
+			Temp = LifeVol * Degats / 100f;
 			Mana = System.Math.Min(Mana + Temp, MaxMana);
 		}
 	}
@@ -1659,12 +1659,12 @@ public class PlayerManager : MonoBehaviour
 		}
 
 		//
-		// Récupere le niveau du héro
+		// Récupere le niveau de l'attaquant
 		//
 
-		int LvlHero = GlobalVars.CurrentStage;
+		int LvlAttacker = GlobalVars.CurrentStage;
 		if (Attacker != null) {
-			LvlHero = Attacker.GetLevel();
+			LvlAttacker = Attacker.GetLevel();
 		}
 
 		//
@@ -1675,11 +1675,11 @@ public class PlayerManager : MonoBehaviour
 		// Example: attacker level 9 gives Zero = 120 * 3 = 360, and a defence of 180 gives 0.2 +
 		// 0.25 = 0.45 reduction. A lead of more than 9 levels fixes it at 0.9; a deficit of more
 		// than 10 fixes it at 0.
-		int Zero = 120 * ((int)Mathf.Floor(LvlHero/4f) + 1);
+		int Zero = 120 * ((int)Mathf.Floor(LvlAttacker/4f) + 1);
 		float PDegEsq = 0f;
-		if (Level - LvlHero > 9) {
+		if (Level - LvlAttacker > 9) {
 			PDegEsq = 0.9f;
-		} else if (LvlHero - Level > 10) {
+		} else if (LvlAttacker - Level > 10) {
 			PDegEsq = 0f;
 		} else {
 			PDegEsq = 0.2f + 0.5f * (float)Def/(float)Zero;
@@ -1746,9 +1746,9 @@ public class PlayerManager : MonoBehaviour
 		// Gel
 		//
 
-		int rdm = (int)Mathf.Floor(Random.Range(0, 4 - LvlHero + Level));
+		int rdm = (int)Mathf.Floor(Random.Range(0, 4 - LvlAttacker + Level));
 		if (MagicType == "Ice" && rdm == 0 && this.Ice == 0) {
-			Freeze(Degats, LvlHero);
+			Freeze(Degats, LvlAttacker);
 			return;
 		}
 
@@ -1759,7 +1759,7 @@ public class PlayerManager : MonoBehaviour
 		if (MagicType == "Poison" && this.Poison == 0) {
 			// Poison lasts 120 frames plus 24 per level the attacker leads by, then is reduced by
 			// poison resistance. It is only set when no poison is active.
-			this.Poison = 120 + 24 * (LvlHero - Level);
+			this.Poison = 120 + 24 * (LvlAttacker - Level);
 			float Coef = (1 - GlobalVars.Inventory.GetBonusPoison() / 100);
 			this.Poison = (int)Mathf.Floor(this.Poison * Coef);
 		}
@@ -1820,7 +1820,7 @@ public class PlayerManager : MonoBehaviour
 		float Element = 0f;
 		float MMin = 0f;
 		float MMax = 0f;
-		float Time = 0f;
+		float Healed = 0f;
 		int Cure = 0;
 		List<int> Spells = GetSpells();
 		if (CurrentSpell == "ManaBall") {
@@ -1871,8 +1871,8 @@ public class PlayerManager : MonoBehaviour
 			// Heals 20% plus 5% per spell-6 level, up to 100%. Example: level 4 heals 40% of max
 			// life.
 			Cure = System.Math.Min(20 + 5 * Spells[6], 100);
-			Time = Cure * MaxLife / 100f;			
-			Life = System.Math.Min(Life + Time, MaxLife);
+			Healed = Cure * MaxLife / 100f;			
+			Life = System.Math.Min(Life + Healed, MaxLife);
 
 		//
 		// Lightning

@@ -58,10 +58,10 @@ public class Shop : MonoBehaviour {
 		Selected = GameObject.Find (name + "/Selected");
 		Selected.transform.position = new Vector3 (10, 10);
 
-		GameObject GoldTxt2 = GameObject.Find (name + "/GoldTxt");
-		GoldTxt2.GetComponent<Renderer> ().sortingLayerName = "Menus";
-		GoldTxt2.GetComponent<Renderer> ().sortingOrder = 15;
-		GoldTxt = GoldTxt2.GetComponent<TextMesh> ();
+		GameObject GoldTxtObj = GameObject.Find (name + "/GoldTxt");
+		GoldTxtObj.GetComponent<Renderer> ().sortingLayerName = "Menus";
+		GoldTxtObj.GetComponent<Renderer> ().sortingOrder = 15;
+		GoldTxt = GoldTxtObj.GetComponent<TextMesh> ();
 
 		TutoShop = GameObject.Find (name + "/TutoShop");
 

@@ -32,8 +32,8 @@ public class TestEnemies : MonoBehaviour
         else if (Input.GetMouseButton(0))
         {
             float x = 0, y = 0;
-            Vector3 db = Input.mousePosition;
-            Vector3 wp = Camera.main.ScreenToWorldPoint(new Vector3(db.x, db.y, 10));
+            Vector3 mousePos = Input.mousePosition;
+            Vector3 wp = Camera.main.ScreenToWorldPoint(new Vector3(mousePos.x, mousePos.y, 10));
             // Expects children named Down, Right and Left under this object; if one is missing,
             // Find returns null and the next line throws.
             GameObject Arrowbutton = GameObject.Find(name + "/Down");

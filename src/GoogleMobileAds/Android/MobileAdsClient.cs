@@ -29,9 +29,9 @@ namespace GoogleMobileAds.Android
                 AndroidJavaObject activity = unityPlayer.GetStatic<AndroidJavaObject>
                     ("currentActivity");
 
-                AndroidJavaClass adRequestClass = new AndroidJavaClass(
+                AndroidJavaClass mobileAdsClass = new AndroidJavaClass(
                     "com.google.android.gms.ads.MobileAds");
-                adRequestClass.CallStatic("initialize", activity, appId);
+                mobileAdsClass.CallStatic("initialize", activity, appId);
             
         }
     }
