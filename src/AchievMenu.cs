@@ -71,7 +71,7 @@ public class AchievMenu : MonoBehaviour
     }
 
     /// <summary>
-    /// The button does not load the scene at once; it starts a fade and waits for it to finish
+    /// The button does not load the scene at once; it starts a fade and waits fadeSpeed seconds
     /// first.
     /// </summary>
     public void BackBtn ()
@@ -89,8 +89,7 @@ public class AchievMenu : MonoBehaviour
 
     public IEnumerator Back()
     {
-        // BeginFade returns the fade duration, and waiting that long lets the fade finish before
-        // the scene changes.
+        // BeginFade returns fadeSpeed, and the scene changes after that many seconds of fading.
         float fadeTime = gameObject.GetComponent<Fading>().BeginFade(1);
         yield return new WaitForSeconds(fadeTime);
         SceneManager.LoadScene("Main");

@@ -77,7 +77,7 @@ public class EnemyManager : Sprite {
 		if(Dead) {
 			Play("Dead");
 			// On stages where CurrentStage % 5 == 4, corpses are never faded or destroyed. Only
-			// the aura is removed and the shadow hidden, once, so the corpse stays available for a revive.
+			// an aura is removed and the shadow hidden with it, once, so the corpse stays available for a revive.
 			if(GlobalVars.CurrentStage%5 == 4) {
 				if(Aura != null) {
 					DestroyImmediate(Aura.gameObject);

@@ -14,8 +14,7 @@ public class Intro : MonoBehaviour {
 		StartCoroutine(Next());
 	}
 	/// <summary>
-	/// Waits until the fade finishes before loading the Game scene, so the scene change happens on
-	/// a dark screen.
+	/// Starts a fade and waits fadeSpeed seconds before loading the Game scene.
 	/// </summary>
 	public IEnumerator StartGame() {
 		float fadeTime = gameObject.GetComponent<Fading>().BeginFade(1);

@@ -110,8 +110,8 @@ public class Inventory : MonoBehaviour {
 			Capacities[i].transform.localPosition = new Vector3(10, 10);
 		}
 
-		// The whole screen starts closed. Throughout this class a position of x = 10 is how an
-		// element is hidden, since nothing is deactivated.
+		// The whole screen starts closed. This class mostly hides an element by moving it to x or
+		// y = 10; only the tutorial bubbles are deactivated.
 		transform.position = new Vector3(10, 0);
 
 		float cameraHeight = 2f * Camera.main.orthographicSize;
@@ -355,7 +355,7 @@ public class Inventory : MonoBehaviour {
 		for(int i = 0; i < 4; i++){
 			x = SkillTabs[i].transform.position.x;
 			y = SkillTabs[i].transform.position.y;
-			// Tab hit boxes are 0.32 by 0.15 units before scaling. Buttons are found by their
+			// Tab hit boxes are 0.64 by 0.15 units before scaling. Buttons are found by their
 			// world position, so the box sizes are multiplied by Scale to match the shrunk menu.
 			if(Pos.x > x - Scale*2f*0.16f && Pos.x < x + Scale*2f*0.16f && Pos.y > y - Scale*0.15f/2f && Pos.y < y + Scale*0.15f/2f){
 				for(int j = 0; j < 8; j++){
@@ -378,7 +378,7 @@ public class Inventory : MonoBehaviour {
 		y = PlusStr.transform.position.y;
 		if(Pos.x > x - Scale*0.19f/2f && Pos.x < x + Scale*0.19f/2f && Pos.y > y - Scale*0.19f/2f && Pos.y < y + Scale*0.19f/2f){
 			GlobalVars.Sprite.AddStrength();
-			// Every handled click raises the Delay field. Nothing in this class reads it.
+			// Each point-spending click raises the Delay field. Nothing in this class reads it.
 			Delay++;
 			return true;
 		}

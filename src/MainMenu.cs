@@ -121,7 +121,7 @@ public class MainMenu : MonoBehaviour
         GlobalVars.MaxStage = PlayerPrefs.GetInt(GlobalVars.Slot + "_MaxStage");
         GlobalVars.CurrentStage = GlobalVars.MaxStage;
 
-        // Each scene change waits for the fade to finish so the load happens on a black screen.
+        // Each scene change starts a fade and waits fadeSpeed seconds before loading.
         float fadeTime = gameObject.GetComponent<Fading>().BeginFade(1);
         yield return new WaitForSeconds(fadeTime);
 

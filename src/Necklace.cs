@@ -30,9 +30,8 @@ public class Necklace : Dropped {
 	public override void Init(int level, int rare, int aspect, string type)
 	{
 		int NbBonus = 0;
-		// Cumulative thresholds for 16 bonuses. Indices 12 BonusAtt, 13 skill, 14 VolMana and 15
-		// VolLife are not listed in the comment but are read below.
-		int[] Proba = new int[] {15, 30, 45, 60, 64, 68, 72, 76, 78, 82, 86, 90, 94, 96, 99, 100};	// 0 DefFire, 1 DefIce, 2 DefLightning, 3 DefPoison, 4 BonusSpeed, 5 BonusExp, 6 BonusDef, 7 BonusEsq, 8 BonusStr, 9 BonusInt, 10 BonusDex, 11 BonusVit
+		// Cumulative thresholds for 16 bonuses, in the order of the blocks below.
+		int[] Proba = new int[] {15, 30, 45, 60, 64, 68, 72, 76, 78, 82, 86, 90, 94, 96, 99, 100};	// 0 DefFire, 1 DefIce, 2 DefLightning, 3 DefPoison, 4 BonusSpeed, 5 BonusExp, 6 BonusDef, 7 BonusEsq, 8 BonusStr, 9 BonusInt, 10 BonusDex, 11 BonusVit, 12 BonusAtt, 13 skill, 14 VolMana, 15 VolLife
 	
 		bool[] Bonus;
 		int BonusVal = 0;

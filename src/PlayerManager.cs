@@ -863,7 +863,7 @@ public class PlayerManager : MonoBehaviour
 			//
 
 			StartLevel = NextLevel;
-			// Thresholds grow by 100 per level: 100, then 200, then 400, then 700.
+			// The gap between thresholds grows by 100 per level: 100, then 200, then 400, then 700.
 			NextLevel = StartLevel + 100 * Level;
 			Level++;
 			GlobalVars.SpriteLvlMax = System.Math.Max(GlobalVars.SpriteLvlMax, Level);

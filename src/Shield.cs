@@ -3,7 +3,7 @@ using UnityEngine;
 using System;
 
 /// <summary>
-/// Shield loot. It uses the same rolls as Helmet, but two more bonuses per rarity and no
+/// Shield loot. It uses the same rolls as Helmet, but more bonuses at Rare 1 and 2 and no
 /// level-scaling Rare 3 branch.
 /// </summary>
 public class Shield : Dropped

@@ -207,7 +207,7 @@ public class Shop : MonoBehaviour {
 						continue;
 
 					// Tiles are 0.52 wide around a centre spaced Ecart apart, then scaled with the
-					// whole shop, because Pos2 is measured in the scaled parent's space.
+					// whole shop, because Pos2 is a world offset from the scaled shop.
 					Tile = new Rect (FirstCase.x + Ecart * i - .26f, FirstCase.y - Ecart * j - .26f, .52f, .52f);
 					Tile = new Rect (Scale * Tile.x, Scale * Tile.y, Scale * Tile.width, Scale * Tile.height);
 
