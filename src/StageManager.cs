@@ -126,8 +126,6 @@ public class StageManager : MonoBehaviour
             Sword[i] = GameObject.Find("Sounds/Sword" + i.ToString()).GetComponent<AudioSource>();
         }
 
-        System.DateTime d1 = System.DateTime.Now;
-
         texFloors = Resources.LoadAll("Decors/Textures/Sol");
         texColumns = Resources.LoadAll("Decors/Textures/Columns");
         texMurBG = Resources.LoadAll("Decors/Textures/MurBG");
@@ -1679,7 +1677,6 @@ public class StageManager : MonoBehaviour
     public void Save()
     {
         int i = 0;
-        int j = 0;
         int nb = GlobalVars.CurrentStage;
 
         UnityEngine.Debug.Log("Save Stage: " + nb + " - type: " + Type);
@@ -1769,7 +1766,6 @@ public class StageManager : MonoBehaviour
         int nb = 0;
         string path = string.Empty;
         string Layer = string.Empty;
-        string Message = string.Empty;
         float PosX = 0;
         float PosY = 0;
 
