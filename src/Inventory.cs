@@ -229,31 +229,31 @@ public class Inventory : MonoBehaviour {
 			DodgeTxt.color = new Color(1f, 0.9f, 0.6f, 1f);
 		}
 
-		// This local Delay hides the field of the same name. It is the attack delay: weapon
-		// cadence minus gear speed minus one per 5 dexterity, floored at 1. Example: cadence 20,
-		// speed bonus 2 and 30 dexterity give 20 - 2 - 6 = 12, shown as 26 - 12 = 14.
-		int Delay = (GetCadence() - GetBonusSpeed() - (GlobalVars.Sprite.GetDexterity() + GetBonusDex())/5);
-		Delay = Math.Max(1, Delay);
+		// The attack delay is the weapon cadence minus gear speed minus one per 5 dexterity,
+		// floored at 1. Example: cadence 20, speed bonus 2 and 30 dexterity give 20 - 2 - 6 = 12,
+		// shown as 26 - 12 = 14.
+		int AttackDelay = (GetCadence() - GetBonusSpeed() - (GlobalVars.Sprite.GetDexterity() + GetBonusDex())/5);
+		AttackDelay = Math.Max(1, AttackDelay);
 		// A delay of 1 is the lowest possible value, so it is shown as "Max" instead of a number.
-		if(Delay == 1){
+		if(AttackDelay == 1){
 			SpeedTxt.text = "Max";
 		}
 		else{
-			SpeedTxt.text = "" + (26 - Delay);
+			SpeedTxt.text = "" + (26 - AttackDelay);
 		}
 
 		// Wizards also show a cast speed after a backslash: 15 minus one per 5 total intelligence,
 		// floored at 1 and shown as 16 - delay. Example: 25 intelligence gives 15 - 5 = 10, shown
 		// as 6.
 		if(GlobalVars.Classe == "Wizard"){
-			int Delay2 = (15 - (GlobalVars.Sprite.GetIntelligence() + GetBonusInt())/5);
-			Delay2 = Math.Max(1, Delay2);
+			int CastDelay = (15 - (GlobalVars.Sprite.GetIntelligence() + GetBonusInt())/5);
+			CastDelay = Math.Max(1, CastDelay);
 
-			if(Delay2 == 1){
+			if(CastDelay == 1){
 				SpeedTxt.text += "\\Max";
 			}
 			else{
-				SpeedTxt.text += "\\" + (16 - Delay2);
+				SpeedTxt.text += "\\" + (16 - CastDelay);
 			}
 
 			if(GetBonusInt() > 0 || GetBonusDex() > 0 || GetBonusSpeed() > 0){
